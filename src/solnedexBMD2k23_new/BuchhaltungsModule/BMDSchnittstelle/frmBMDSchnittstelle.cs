@@ -1,0 +1,663 @@
+using DevExpress.Xpo;
+using DevExpress.XtraEditors;
+
+using K3Daten;
+
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlTypes;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace BMDSchnittstelle
+{
+    public partial class frmBMDSchnittstelle : XtraForm
+    {
+        public void SaveStreamToFile(string fileFullPath, Stream stream)
+        {
+            if (stream.Length == 0) return;
+            using (var fileStream = File.Create(fileFullPath, (int)stream.Length))
+            {
+                var bytesInStream = new byte[stream.Length];
+                stream.Position = 0;
+                stream.Read(bytesInStream, 0, bytesInStream.Length);
+                fileStream.Write(bytesInStream, 0, bytesInStream.Length);
+            }
+        }
+
+        public string dokumentSaveToPath(int id)
+        {
+            string export = string.Empty;
+
+            using (var pdfServer = new DevExpress.XtraRichEdit.RichEditDocumentServer())
+            using (var wordServer = new DevExpress.XtraRichEdit.RichEditDocumentServer())
+            {
+                var document = new XPQuery<centralGeneratedDocuments>(DevExpress.Xpo.XpoDefault.Session);
+                var generatedDocument = document.Where(c => c.centralStorageID == id).FirstOrDefault();
+                string documentName = string.Empty;
+                if (generatedDocument != null)
+                {
+                    var bin = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    using (MemoryStream buf = new MemoryStream(generatedDocument.doc))
+                    {
+                        using (var deserialized = (MemoryStream)bin.Deserialize(new MemoryStream(streamHelper.Decompress(buf))))
+                        {
+                            string fileName = Path.Combine(Path.Combine(streamHelper.AssemblyDirectory, "documents"), generatedDocument.DocName);
+                            streamHelper.ConvertMemoryStreamToFileStream(deserialized, fileName);
+
+                            deserialized.Position = 0;
+
+                            documentName = generatedDocument.DocName.Replace(generatedDocument.docExt, "");
+                            pdfServer.LoadDocument(deserialized, DevExpress.XtraRichEdit.DocumentFormat.OpenXml);
+                            File.Delete(fileName);
+                            var pdfOutput = Path.Combine(Path.Combine(new string[] { PropertiesClass.pathToDocumentsExchange }), generatedDocument.DocName.ToString().Replace(generatedDocument.docExt, "") + ".pdf");
+
+                            MemoryStream ms = new MemoryStream();
+                            deserialized.Position = 0;
+                            pdfServer.ExportToPdf(ms);
+                            ms.Position = 0;
+                            SaveStreamToFile(pdfOutput, ms);
+                            export = pdfOutput;
+
+                            deserialized.Close();
+                            deserialized.Dispose();
+                        }
+                        buf.Close();
+                        buf.Dispose();
+                    }
+                }
+                pdfServer.Dispose();
+                wordServer.Dispose();
+            }
+
+            return export;
+        }
+
+        public string lookUpErlöskontoSKR(string ust)
+        {
+            switch (ust)
+            {
+                case "0":
+                    return Kontenrahmen.ErloesKonto0;
+
+                case "20":
+                    return Kontenrahmen.ErloesKonto20;
+
+                default:
+                    return string.Empty;
+            }
+        }
+
+        public string detectBuchungsCode(tblCashTermine cash)
+        {
+            string code = string.Empty;
+            if (cash.GroupForGutschrift > 0)
+            {
+                if (cash.entwertet)
+                {
+                    var praefix = PropertiesClass.PraefixeBuchungen.Where(c => c.IsEntwertet == true && c.IsGutschrift == true).Select(c => c.Code).FirstOrDefault();
+                    code = praefix;
+                }
+                else
+                {
+                    var praefix = PropertiesClass.PraefixeBuchungen.Where(c => c.IsEntwertet == false && c.IsGutschrift == true).Select(c => c.Code).FirstOrDefault();
+                    code = praefix;
+                }
+            }
+            else
+            {
+                if (cash.entwertet)
+                {
+                    var praefix = PropertiesClass.PraefixeBuchungen.Where(c => c.IsEntwertet == true && c.IsGutschrift == false).Select(c => c.Code).FirstOrDefault();
+                    code = praefix;
+                }
+                else
+                {
+                    var praefix = PropertiesClass.PraefixeBuchungen.Where(c => c.IsEntwertet == false && c.IsGutschrift == false).Select(c => c.Code).FirstOrDefault();
+                    code = praefix;
+                }
+            }
+            return code;
+        }
+
+        private void createBuchungsstapelKonto(bool mitEntwertung)
+        {
+            DateTime dateMinThisYear = new DateTime();
+            DateTime dateMaxThisYear = new DateTime();
+
+            string minDateString = string.Empty;
+            string maxDateString = string.Empty;
+
+            Header head = new Header();
+
+            if (aktuellerMonat)
+            {
+                var monat = Monate.Rows[DateTime.Today.Date.Month - 1];
+
+                var jahr = DateTime.Today.Date.Year.ToString();
+
+                d1 = DateTime.Parse(monat[3].ToString() + "." + jahr);
+                d2 = DateTime.Parse(monat[4].ToString() + "." + jahr);
+                minDateString = monat[3].ToString();
+                maxDateString = monat[4].ToString();
+
+                var year = DateTime.Today.Year.ToString();
+                var month = DateTime.Today.Month.ToString();
+                if (month.Length == 1) month = "0" + month;
+
+                var day = DateTime.Today.Day.ToString();
+                if (day.Length == 1) day = "0" + day;
+
+                var okDate = year + month + day;
+
+                var erstelltUm = DateTime.Today.Date.ToShortDateString();
+                erstelltUm = erstelltUm.Replace(jahr, "").Replace(".", "");
+
+                head.Datum_von = jahr + monat[0].ToString();
+                head.Datum_bis = okDate;
+                head.Bezeichnung = "RE " + erstelltUm + " " + jahr;
+
+                dateMinThisYear = DateTime.Parse(minDateString + Convert.ToInt16(jahr));
+                dateMaxThisYear = DateTime.Parse(maxDateString + Convert.ToInt16(jahr));
+            }
+            else
+            {
+                if (cboBuchungsJahre.SelectedItem == null || cboBuchungsJahre.SelectedItem.ToString() == string.Empty)
+                {
+                    MessageBox.Show(TLS_Buchungsjahrauswählen);
+                    return;
+                }
+
+                if (cboBuchungsMonat.SelectedItem == null || cboBuchungsMonat.SelectedItem.ToString() == string.Empty)
+                {
+                    MessageBox.Show(TLS_Buchungsmonatauswählen);
+                    return;
+                }
+
+                foreach (DataRow monat in Monate.Rows)
+                {
+                    if (monat[2].ToString() == cboBuchungsMonat.SelectedItem.ToString())
+                    {
+                        d1 = DateTime.Parse(monat[3].ToString() + "." + cboBuchungsJahre.SelectedItem.ToString());
+                        d2 = DateTime.Parse(monat[4].ToString() + "." + cboBuchungsJahre.SelectedItem.ToString());
+                        minDateString = monat[3].ToString();
+                        maxDateString = monat[4].ToString();
+                        head.Datum_von = cboBuchungsJahre.SelectedItem.ToString() + monat[0].ToString();
+                        head.Datum_bis = cboBuchungsJahre.SelectedItem.ToString() + monat[1].ToString();
+                        head.Bezeichnung = "RE " + monat[2].ToString() + " " + cboBuchungsJahre.SelectedItem.ToString();
+                    }
+                }
+
+                dateMinThisYear = DateTime.Parse(minDateString + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()));
+                dateMaxThisYear = DateTime.Parse(maxDateString + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()));
+            }
+
+            buchungsstapel = string.Empty;
+
+            var year1 = DateTime.Today.Year;
+            string month1 = DateTime.Today.Month.ToString();
+            if (month1.Length == 1) month1 = "0" + month1;
+            var day1 = DateTime.Today.Day.ToString();
+            if (day1.Length == 1) day1 = "0" + day1;
+            var vCurrentDate = year1 + month1 + day1;
+            var vCurrentTime = DateTime.Now.ToShortTimeString();
+            vCurrentDate = vCurrentDate.Replace(".", "");
+            vCurrentTime = DateTime.Now.ToLongTimeString();
+            vCurrentTime = vCurrentTime.Replace(":", "");
+
+            var dateForVar = vCurrentDate + vCurrentTime + "237";
+
+            head.Erzeugt_am = dateForVar;
+            head.Importiert = string.Empty;
+            head.Herkunft = "RE";
+            head.Berater = PropertiesClass.BeraterNummer;
+            head.Mandant = PropertiesClass.MandantenNummer;
+
+            var geschäftsjahr = PropertiesClass.BeginnDesGeschaeftsjahres.Year.ToString();
+            int geschäftsjahrJust = PropertiesClass.BeginnDesGeschaeftsjahres.Year;
+            var datum1 = PropertiesClass.BeginnDesGeschaeftsjahres.Month.ToString();
+            var datum2 = PropertiesClass.BeginnDesGeschaeftsjahres.Day.ToString();
+            string pkDate = string.Empty;
+            if (datum1.Length == 1) datum1 = "0" + datum1;
+            if (datum2.Length == 1) datum2 = "0" + datum2;
+            var dateCheck = datum2 + "." + datum1 + "." + DateTime.Today.Year.ToString();
+            DateTime dt = DateTime.Parse(dateCheck);
+            if (PropertiesClass.nutzeKeinAbweichendesWirtschaftjahr)
+            {
+                pkDate = (dateMinThisYear.Year.ToString() + datum1 + datum2);
+            }
+            else
+            {
+                if (dt >= DateTime.Today)
+                {
+                    pkDate = (DateTime.Today.AddYears(-1).Year.ToString() + datum1 + datum2);
+                }
+                else
+                {
+                    pkDate = (DateTime.Today.Year.ToString() + datum1 + datum2);
+                }
+            }
+
+            head.WJ_Beginn = pkDate;
+            head.Sachkontenlaenge = PropertiesClass.Sachkontenlaenge.ToString();
+
+            head.WKZ = "EUR";
+
+            buchungsstapel = buchungsstapel + Buchungsstapel.getUeberschriften() + "\r\n";
+            debitorenDict.Clear();
+            Dictionary<int, tblCashTermine> minVals1 = new Dictionary<int, tblCashTermine>();
+            Dictionary<int, tblCashTermine> minVals2 = new Dictionary<int, tblCashTermine>();
+            Dictionary<int, System.Data.DataRow> minVals0 = new Dictionary<int, System.Data.DataRow>();
+
+            using (UnitOfWork uow = globaleWerte.Instance().dbConnect.GetNewUnitOfWork())
+            {
+                using (var result1 = new XPCollection<tblDebitorenKreditorenManagement>(uow))
+                {
+                    foreach (var k in result1)
+                    {
+                        if (!debitorenDict.ContainsKey(k.RefTotblTeilnehmerDeKr.TNID))
+                        {
+                            debitorenDict.Add(k.RefTotblTeilnehmerDeKr.TNID, k);
+                        }
+                    }
+                }
+
+                using (var result = new XPCollection<tblCashTermine>(uow))
+                {
+                    if (veranstalter == null) minDate = result.Where(c => ((c.bezahltAm >= dateMinThisYear & c.bezahltAm <= dateMaxThisYear) || c.getPaymentAmountStatusList(c.paymentAmountStatus).Data.Count > 0) && c.Mahnstufe == 0);
+                    else minDate = result.Where(c => ((c.bezahltAm >= dateMinThisYear & c.bezahltAm <= dateMaxThisYear) || c.getPaymentAmountStatusList(c.paymentAmountStatus).Data.Count > 0) && c.Mahnstufe == 0 && c.VeranstalterAdresse == veranstalter);
+
+                    if (veranstalter != null) minDate = minDate.Where(c1 => c1.VeranstalterAdresseID == veranstalter.TNID);
+
+                    foreach (tblCashTermine cT in minDate)
+                    {
+                        dtUST.Rows.Clear();
+
+                        var documentExportable = cT.dokErstelltAm;
+                        if (cT.dokErstelltAm != DateTime.MinValue && cT.inBuchhaltungUebertragen | !mitEntwertung)
+                        {
+                            if (!cT.inBuchhaltungUebertragenKasse && cT.isProcessedCashTermine && !cT.IsGutschrift)
+                            {
+                                var neueBa = "BA" + cT.GroupForSummaryInt.ToString();
+                                var text2 = string.Empty;
+                                var text3 = string.Empty;
+                                internExtern personenArt;
+
+                                if (cT.ReferenzTeilnehmerTarif.GuidIDFromCourse != null)
+                                {
+                                    var temp = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer;
+                                    temp = temp.Umlaute();
+                                    temp = temp.replaceUnSupportedSigns();
+                                    text2 = temp;
+                                }
+                                else
+                                {
+                                    var temp = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description;
+                                    temp = temp.Umlaute();
+                                    temp = temp.replaceUnSupportedSigns();
+                                    var temp1 = "V" + cT.ReferenzTeilnehmerTarif.AutoIDNMTeilnehmerTarife.ToString();
+                                    int tempi = temp1.Length;
+                                    temp = temp.Substring(0, Math.Max(0, Math.Min(temp.Length, 12 - tempi)));
+                                    text2 = temp + temp1;
+                                }
+
+                                var date = string.Empty;
+                                if (text2 == null)
+                                    text2 = string.Empty;
+                                var bDay = cT.bezahltAm.Day.ToString();
+                                if (bDay.Length == 1) bDay = "0" + bDay;
+                                var bMonth = cT.bezahltAm.Month.ToString();
+                                if (bMonth.Length == 1) bMonth = "0" + bMonth;
+                                date = bDay + bMonth;
+                                tblDebitorenKreditorenManagement debitorenKonditionen = null;
+
+                                int debit = 0;
+                                if (cT.Besteller != null && cT.Besteller.TNID != 0)
+                                {
+                                    text3 = cT.Besteller.DisplayName;
+                                    debit = cT.Besteller.TNID;
+                                    if (cT.Besteller.internerMitarbeiter)
+                                        personenArt = internExtern.intern;
+                                    else personenArt = internExtern.extern1;
+                                }
+                                else
+                                {
+                                    text3 = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.DisplayName;
+                                    debit = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID;
+                                    if (cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.internerMitarbeiter)
+                                        personenArt = internExtern.intern;
+                                    else personenArt = internExtern.extern1;
+                                }
+
+                                string debitor = string.Empty;
+                                debitor = getDebitorenKonto(dbLookUp.getTeilnehmerByID(debit));
+
+                                int mandant = cT.VeranstalterAdresseID;
+                                string endInvoiceByCourse = string.Empty;
+                                string endInvoiceByTarif = string.Empty;
+
+                                try
+                                {
+                                    var getData = new XPQuery<tblKursTimeline>(uow);
+                                    var checkValue = getData.Where(c2 => c2.GuidKursID == cT.ReferenzTeilnehmerTarif.GuidIDFromCourse);
+                                    if (checkValue.Count() > 0)
+                                    {
+                                        var maxDate = checkValue.Max(x => x.EndTime);
+                                        var newDate = Convert.ToDateTime(maxDate);
+                                        newDate = FirstDateOfTheMonth(newDate.AddMonths(1));
+                                        DateTime lastDate = newDate.AddDays(-1);
+                                        var lastDateStr = lastDate.Year.ToString().Substring(2, 2);
+                                        endInvoiceByCourse = add0IfNeeded(lastDate.Day.ToString()) + add0IfNeeded(lastDate.Month.ToString() + lastDateStr);
+                                    }
+                                    else
+                                    {
+                                        var newDate = cT.ReferenzTeilnehmerTarif.ToDate;
+                                        newDate = FirstDateOfTheMonth(newDate.AddMonths(1));
+                                        DateTime lastDate = newDate.AddDays(-1);
+                                        var lastDateStr = lastDate.Year.ToString().Substring(2, 2);
+                                        endInvoiceByTarif = add0IfNeeded(lastDate.Day.ToString()) + add0IfNeeded(lastDate.Month.ToString() + lastDateStr);
+                                    }
+                                }
+                                catch { }
+
+                                string invoiceFin = string.Empty;
+                                if (!string.IsNullOrEmpty(endInvoiceByCourse))
+                                    invoiceFin = endInvoiceByCourse;
+                                else invoiceFin = endInvoiceByTarif;
+
+                                var paymentStatus = cT.getPaymentAmountStatusList(cT.paymentAmountStatus);
+                                if (paymentStatus.Data.Count > 0)
+                                {
+                                    foreach (paymentAmountStatus pas in paymentStatus.Data)
+                                    {
+                                        if (!pas.isTransferedToAccounting && pas.dateOfPayment >= dateMin && pas.dateOfPayment <= dateMax)
+                                        {
+                                            Buchungsstapel buchungsstapel1 = new Buchungsstapel();
+
+                                            buchungsstapel = buchungsstapel + buchungsstapel1.getDatensatz() + "\r\n";
+
+                                            if (mitEntwertung)
+                                            {
+                                                pas.isTransferedToAccounting = true;
+                                                cT.setPaymentAmountStatusList(paymentStatus);
+
+                                                if (globaleWerte.Instance().nutzeReplikation)
+                                                {
+                                                    streamHelper.setReplikationsEintraege(replikationsStatus.propClass.tblCashTermine, replikationsStatus.repStatus.update, cT.repGuid);
+                                                }
+
+                                                cT.Save();
+                                                try
+                                                {
+                                                    var uow1 = (UnitOfWork)cT.Session;
+                                                    uow1.CommitChanges();
+                                                }
+                                                catch { }
+                                            }
+                                        }
+                                    }
+                                }
+                                else
+                                {
+                                    Buchungsstapel buchungsstapel1 = new Buchungsstapel();
+
+                                    buchungsstapel = buchungsstapel + buchungsstapel1.getDatensatz() + "\r\n";
+
+                                    if (mitEntwertung)
+                                    {
+                                        cT.inBuchhaltungUebertragenKasse = true;
+                                        if (globaleWerte.Instance().nutzeReplikation)
+                                        {
+                                            streamHelper.setReplikationsEintraege(replikationsStatus.propClass.tblCashTermine, replikationsStatus.repStatus.update, cT.repGuid);
+                                        }
+
+                                        cT.Save();
+                                        try
+                                        {
+                                            var uow1 = (UnitOfWork)cT.Session;
+                                            uow1.CommitChanges();
+                                        }
+                                        catch { }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+
+            buchungsstapel = head.getDatensatz() + "\r\n" + buchungsstapel;
+            buchungsstapel = buchungsstapel.Substring(0, buchungsstapel.Length - 2);
+        }
+
+        private string getBankKonto(string account)
+        {
+            if (string.IsNullOrEmpty(account))
+            {
+                return Kontenrahmen.KassenKonto;
+            }
+            else
+            {
+                var gehtVeraustalterMitInOpos = Kontenrahmen.KontonummernOpos.Where(c1 => c1.KontonummerBank == account).FirstOrDefault();
+                if (gehtVeraustalterMitInOpos != null)
+                    return gehtVeraustalterMitInOpos.KontonummerFiBu;
+                else
+                {
+                    return Kontenrahmen.Bankkonto;
+                }
+            }
+        }
+
+        private string getErloesKontoHauptbetrag(tblTarifeTeilnehmer tarif)
+        {
+            string erloesKonto = string.Empty;
+            tblMitgliedschaft tblMitgliedschaft;
+
+            if (tarif.RefIDToTarif.AsDefinedByCourse)
+            {
+                if (tarif.GuidIDFromCourse != null)
+                {
+                    tblKursTimelineMainEntry kursTimeline = tarif.GuidIDFromCourse;
+                    if (kursTimeline.KursIDReftblKursPool.ErloeskontoGrundumsatz != null && kursTimeline.KursIDReftblKursPool.ErloeskontoGrundumsatz.Length > 3)
+                    {
+                        erloesKonto = kursTimeline.KursIDReftblKursPool.ErloeskontoGrundumsatz;
+                    }
+                    else
+                    {
+                        var ust = (kursTimeline.KursIDReftblKursPool.UmsatzsteuerWert).vatTranslator(kursTimeline.VeranstalterAdresse).ToString();
+                        erloesKonto = getFallBackErloesKonto(ust);
+                    }
+                }
+                else
+                {
+                    erloesKonto = getFallBackErloesKonto("19");
+                }
+            }
+            else
+            {
+                if (tarif.RefIDToTarif.ErloeskontoGrundumsatz != null && tarif.RefIDToTarif.ErloeskontoGrundumsatz.Length > 3)
+                {
+                    erloesKonto = tarif.RefIDToTarif.ErloeskontoGrundumsatz;
+                }
+                else
+                {
+                    var ust = (tarif.RefIDToTarif.UmsatzsteuerWert).ToString();
+                    erloesKonto = getFallBackErloesKonto(ust);
+                }
+            }
+
+            return erloesKonto;
+        }
+
+        private string getFallBackErloesKonto(string ust)
+        {
+            string erloeskonto = string.Empty;
+            switch (ust)
+            {
+                case "0":
+                    erloeskonto = StandardKontorahmen.ErloesKonto0;
+                    break;
+
+                case "20":
+                    erloeskonto = StandardKontorahmen.ErloesKonto20;
+                    break;
+            }
+            return erloeskonto;
+        }
+
+        public string getFallBackKostenstelle
+        {
+            get { return _GetFallBackKostenstelle; }
+            set { _GetFallBackKostenstelle = value; }
+        }
+
+        public string getFallBackBankKonto
+        {
+            get { return _GetFallBackBankKonto; }
+            set { _GetFallBackBankKonto = value; }
+        }
+
+        private string getCurVal(decimal Preis)
+        {
+            string ret = string.Format("{0:F2}", Preis);
+            return ret;
+        }
+
+        private System.Collections.Generic.IEnumerable<K3Daten.tblCashTermine> minDate;
+
+        private void simpleButton2_Click(object sender, EventArgs e)
+        {
+
+            var erstelltUm = DateTime.Today.ToShortDateString();
+            erstelltUm = erstelltUm.Replace(".", "");
+            var fileName = "EXTF_Buchungsstapel" + cboBuchungsJahre.SelectedItem.ToString() + cboBuchungsMonat.SelectedItem.ToString() + erstelltUm + ".csv";
+
+            var file = System.IO.Path.Combine("BMD", fileName);
+            System.IO.TextWriter stream = new StreamWriter(file, false, System.Text.Encoding.Default);
+            stream.WriteLine(buchungsstapel);
+            stream.Close();
+
+            SaveFileDialog saveFileDialog = new SaveFileDialog();
+            saveFileDialog.Filter = "BMD csv (*.csv|*.csv";
+            saveFileDialog.FileName = fileName;
+
+            while (saveFileDialog.ShowDialog() == DialogResult.Cancel)
+            {
+                MessageBox.Show(TLS_KannFunktionnichtabbrechen);
+            }
+
+            System.IO.TextWriter stream1 = new StreamWriter(saveFileDialog.FileName, false, System.Text.Encoding.Default);
+            stream1.WriteLine(buchungsstapel);
+            stream1.Close();
+        }
+
+        private void cboBuchungsJahre_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (noLoad) return;
+
+            if (PropertiesClass.BeginnDesGeschaeftsjahres.ToShortDateString().StartsWith("01.01"))
+                getMetaData(cboBuchungsJahre.SelectedItem.ToString());
+            else
+                getMetaData(cboBuchungsJahre.SelectedItem.ToString(), PropertiesClass.BeginnDesGeschaeftsjahres);
+            fillcboMonate(cboBuchungsJahre.SelectedItem.ToString());
+        }
+
+        private void fillcboMonate(string year)
+        {
+            this.cboBuchungsMonat.Properties.Items.Clear();
+            this.cboBuchungsMonat.ResetText();
+            foreach (System.Data.DataRow monat in Monate.Rows)
+            {
+                d1 = DateTime.Parse(monat[3].ToString() + "." + year);
+                d2 = DateTime.Parse(monat[4].ToString() + "." + year);
+                if (PropertiesClass.BeginnDesGeschaeftsjahres <= d1)
+                {
+                    if (d2 < DateTime.Today)
+                        this.cboBuchungsMonat.Properties.Items.Add(monat[2].ToString());
+                }
+            }
+        }
+
+        private void cboBuchungsMonat_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (noLoad) return;
+
+            var date = PropertiesClass.BeginnDesGeschaeftsjahres;
+            var dtT = DateTime.Parse("01.01.1753");
+            var dtFinal = DateTime.Parse("01.01.1753");
+            string year = string.Empty;
+            try
+            {
+                year = cboBuchungsJahre.SelectedItem.ToString();
+            }
+            catch
+            {
+                MessageBox.Show(TLS_WählenSieJahraus);
+                return;
+            }
+
+            int i = 0;
+            foreach (DataRow monat in Monate.Rows)
+            {
+                if (monat[2].ToString().ToLower() == cboBuchungsMonat.SelectedItem.ToString().ToLower())
+                {
+                    dtT = DateTime.Parse(monat[3].ToString() + "." + year);
+                    dtFinal = DateTime.Parse(monat[4].ToString() + "." + year);
+                    getMetaData(year, PropertiesClass.BeginnDesGeschaeftsjahres, cboBuchungsMonat.SelectedItem.ToString());
+                }
+            }
+        }
+
+        private void btnBuchungsstapelProbe_Click(object sender, EventArgs e)
+        {
+            if (!datev | !Kontorahmen)
+                MessageBox.Show(TLS_ErstGrundlagendatenerstellen);
+            else
+            {
+                aktuellerMonat = false;
+                createBuchungsstapel(false);
+                btnBuchungsstapelProbeSpeichern_Click(this, EventArgs.Empty);
+                MessageBox.Show(TLS_Verarbeitungbeendet);
+            }
+        }
+
+        private void btnBuchungsstapelProbeSpeichern_Click(object sender, EventArgs e)
+        {
+            var erstelltUm = DateTime.Today.ToShortDateString();
+            erstelltUm = erstelltUm.Replace(".", "");
+            var fileName = "EXTF_Buchungsstapel" + cboBuchungsJahre.SelectedItem.ToString() + cboBuchungsMonat.SelectedItem.ToString() + erstelltUm + "Probe.csv";
+
+            var file = System.IO.Path.Combine(streamHelper.AssemblyDirectory, System.IO.Path.Combine("BMD", fileName));
+            System.IO.TextWriter stream = new StreamWriter(file, false, System.Text.Encoding.Default);
+            stream.WriteLine(buchungsstapel);
+            stream.Close();
+
+            SaveFileDialog saveFileDialog = new SaveFileDialog();
+            saveFileDialog.Filter = "BMD csv (*.csv|*.csv";
+            saveFileDialog.FileName = fileName;
+
+            while (saveFileDialog.ShowDialog() == DialogResult.Cancel)
+            {
+                MessageBox.Show(TLS_KannFunktionnichtabbrechen);
+            }
+
+            System.IO.TextWriter stream1 = new StreamWriter(saveFileDialog.FileName, false, System.Text.Encoding.Default);
+            stream1.WriteLine(buchungsstapel);
+            stream1.Close();
+        }
+
+        private void btnOpenKontenrahmen_Click(object sender, EventArgs e)
+        {
+            using (var f = new frmPropertiesKontenrahmen())
+            {
+                if (veranstalter != null) f.loadForm(veranstalter.DisplayName);
+                else f.loadForm(string.Empty);
+
+                f.ShowDialog();
+                loadProps();
+            }
+        }
+    }
+}
