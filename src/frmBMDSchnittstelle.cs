@@ -65,13 +65,13 @@ namespace BMDSchnittstelle
             {
                 if (cboBuchungsJahre.SelectedItem == null || cboBuchungsJahre.SelectedItem.ToString() == String.Empty)
                 {
-                    System.Windows.Forms.MessageBox.Show(TranslationStrings.TLS_Buchungsjahrauswählen);
+                    System.Windows.Forms.MessageBox.Show(TLS_Buchungsjahrauswählen);
                     return;
                 }
 
                 if (cboBuchungsMonat.SelectedItem == null || cboBuchungsMonat.SelectedItem.ToString() == String.Empty)
                 {
-                    System.Windows.Forms.MessageBox.Show(TranslationStrings.TLS_Buchungsmonatauswählen);
+                    System.Windows.Forms.MessageBox.Show(TLS_Buchungsmonatauswählen);
                     return;
                 }
 
@@ -317,14 +317,14 @@ namespace BMDSchnittstelle
                                 if (cT.Besteller.TNID == cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID)
                                 {
                                     tnIDforDeK = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID;
-                                    debiKredKonto = getDebitorenKonto2(dbLookUp.getTeilnehmerByID(tnIDforDeK));
+                                    debiKredKonto = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
                                     debitorenKonto = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
                                 }
                                 else
                                 {
                                     tnIDforDeK = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID;
                                     int BestellerId = cT.Besteller.TNID;
-                                    debiKredKonto = getDebitorenKonto2(dbLookUp.getTeilnehmerByID(BestellerId));
+                                    debiKredKonto = getDebitorenKonto(dbLookUp.getTeilnehmerByID(BestellerId));
                                     debitorenKonto = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
                                 }
 
@@ -603,14 +603,14 @@ namespace BMDSchnittstelle
                                 {
                                     tnIDforDeK = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID;
 
-                                    debiKredKonto = getDebitorenKonto2(dbLookUp.getTeilnehmerByID(tnIDforDeK));
+                                    debiKredKonto = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
                                     debiKredKontoCopy = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
                                 }
                                 else
                                 {
                                     tnIDforDeK = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID;
                                     int BestellerId = cT.Besteller.TNID;
-                                    debiKredKonto = getDebitorenKonto2(dbLookUp.getTeilnehmerByID(BestellerId));
+                                    debiKredKonto = getDebitorenKonto(dbLookUp.getTeilnehmerByID(BestellerId));
                                     debiKredKontoCopy = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
                                 }
 
@@ -832,7 +832,7 @@ namespace BMDSchnittstelle
                     c.BuchhaltungsstapelDatum = DateTime.Today;
 
                     if (globaleWerte.Instance().nutzeReplikation)
-                        streamHelper.setReplikationsEintraege(replikationsStatus.propClass.cashTermin, replikationsStatus.repStatus.updateInProp, c.repGuid, null);
+                        streamHelper.setReplikationsEintraege(replikationsStatus.propClass.tblCashTermine, replikationsStatus.repStatus.Update, c.repGuid);
 
                     c.Save();
                 }
@@ -845,7 +845,7 @@ namespace BMDSchnittstelle
                     c.BuchhaltungsstapelDatum = DateTime.Today;
 
                     if (globaleWerte.Instance().nutzeReplikation)
-                        streamHelper.setReplikationsEintraege(replikationsStatus.propClass.cashTermin, replikationsStatus.repStatus.updateInProp, c.repGuid, null);
+                        streamHelper.setReplikationsEintraege(replikationsStatus.propClass.tblCashTermine, replikationsStatus.repStatus.Update, c.repGuid);
 
                     c.Save();
                 }

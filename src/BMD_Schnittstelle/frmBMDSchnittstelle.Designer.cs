@@ -622,5 +622,65 @@ this.layoutControl1.ResumeLayout(false);
 this.ResumeLayout(false);
 this.PerformLayout();
         }
+
+        /// <summary>
+        /// Verwendete Ressourcen bereinigen.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private System.ComponentModel.IContainer components = null;
+        private DevExpress.XtraEditors.SimpleButton btnLoadProps;
+        private DevExpress.XtraLayout.LayoutControl layoutControl1;
+        private DevExpress.XtraEditors.SimpleButton btnBuchungsstapelKurzformErzeugen;
+        private DevExpress.XtraEditors.SimpleButton btnLaufendeDatenProbeKurzform;
+        private DevExpress.XtraEditors.SimpleButton btnBuchungsstapelKurzformProbe;
+        private DevExpress.XtraEditors.SimpleButton btnBuchungsstapelKurzform;
+        private DevExpress.XtraEditors.SimpleButton btnExportSachkonten;
+        private DevExpress.XtraEditors.SimpleButton btnPreCheckData;
+        private DevExpress.XtraEditors.SimpleButton btnLaufendeDatenProbe;
+        private DevExpress.XtraEditors.ComboBoxEdit cbMandantenAuswahl;
+        private DevExpress.XtraEditors.SimpleButton btnBankUndKassenabgleich;
+        private DevExpress.XtraEditors.SimpleButton btnBankundKassenabgleichProbe;
+        private DevExpress.XtraEditors.SimpleButton btnOpenKontenrahmen;
+        private DevExpress.XtraEditors.SimpleButton btnGenerateStammdaten;
+        private DevExpress.XtraEditors.SimpleButton btnBuchungsstapelProbe;
+        private DevExpress.XtraEditors.ComboBoxEdit cboBuchungsJahre;
+        private DevExpress.XtraEditors.ComboBoxEdit cboBuchungsMonat;
+        private DevExpress.XtraEditors.SimpleButton btnBuchungsstapelerzeugen;
+        private DevExpress.XtraLayout.LayoutControlGroup layoutControlGroup1;
+        private DevExpress.XtraLayout.EmptySpaceItem emptySpaceItem1;
+        private DevExpress.XtraLayout.LayoutControlGroup layoutControlGroupKonfig;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItembtnLoadProps;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItembtnOpenKontenrahmen;
+        private DevExpress.XtraLayout.LayoutControlGroup layoutControlGroupDSErzeugen;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItemcboBuchungsJahre;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItemcboBuchungsMonat;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItembtnBuchungsstapelerzeugen;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItembtnBuchungsstapelProbe;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItembtnBankUndKassenabgleich;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItembtnBankundKassenabgleichProbe;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItembtnGenerateStammdaten;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItembtnPreCheckData;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItem13btnExportSachkonten;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItembtnBuchungsstapelKurzform;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItembtnBuchungsstapelKurzformProbe;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItembtnLaufendeDatenProbeKurzform;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItembtnLaufendeDatenProbe;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItemcbMandantenAuswahl;
+        private DevExpress.XtraLayout.LayoutControlItem layoutControlItemKursformErzeugen;
+        private DevExpress.Xpo.XPCollection xpCollection1;
+        private DevExpress.XtraEditors.SimpleButton btnSaveStammdaten;
+        private DevExpress.XtraEditors.SimpleButton btnBuchungsstapelSpeichern;
+        private DevExpress.XtraEditors.LabelControl labelControl1;
+        private DevExpress.XtraEditors.LabelControl labelControl2;
+        private DevExpress.XtraEditors.SimpleButton btnBuchungsstapelProbeSpeichern;
+        private DevExpress.XtraEditors.SimpleButton btnAktuellenMonatexportieren;
     }
 }

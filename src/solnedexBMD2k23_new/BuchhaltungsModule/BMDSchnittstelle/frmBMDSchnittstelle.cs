@@ -385,7 +385,7 @@ namespace BMDSchnittstelle
 
                                                 if (globaleWerte.Instance().nutzeReplikation)
                                                 {
-                                                    streamHelper.setReplikationsEintraege(replikationsStatus.propClass.tblCashTermine, replikationsStatus.repStatus.update, cT.repGuid);
+                                                    streamHelper.setReplikationsEintraege(replikationsStatus.propClass.tblCashTermine, replikationsStatus.repStatus.Update, cT.repGuid);
                                                 }
 
                                                 cT.Save();
@@ -410,7 +410,7 @@ namespace BMDSchnittstelle
                                         cT.inBuchhaltungUebertragenKasse = true;
                                         if (globaleWerte.Instance().nutzeReplikation)
                                         {
-                                            streamHelper.setReplikationsEintraege(replikationsStatus.propClass.tblCashTermine, replikationsStatus.repStatus.update, cT.repGuid);
+                                            streamHelper.setReplikationsEintraege(replikationsStatus.propClass.tblCashTermine, replikationsStatus.repStatus.Update, cT.repGuid);
                                         }
 
                                         cT.Save();
@@ -534,7 +534,7 @@ namespace BMDSchnittstelle
             erstelltUm = erstelltUm.Replace(".", "");
             var fileName = "EXTF_Buchungsstapel" + cboBuchungsJahre.SelectedItem.ToString() + cboBuchungsMonat.SelectedItem.ToString() + erstelltUm + ".csv";
 
-            var file = System.IO.Path.Combine("BMD", fileName);
+            var file = System.IO.Path.Combine(streamHelper.AssemblyDirectory, System.IO.Path.Combine("BMD", fileName));
             System.IO.TextWriter stream = new StreamWriter(file, false, System.Text.Encoding.Default);
             stream.WriteLine(buchungsstapel);
             stream.Close();

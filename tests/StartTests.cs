@@ -1,0 +1,31 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace BMDSchnittstelle.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void Start_zeigt_Fenster_Mandanten_und_Jahre_und_Jahr_zeigt_beendete_Monate()
+        {
+            var ui = new Oberflaeche();
+            var daten = new Testdaten(ui.Session, null);
+            ui.Bedienen(() =>
+            {
+                Assert.Equal("BMD Schnittstelle", ui.Form.Text);
+                Assert.Equal("Buchungsstapel Probe", ui.Steuerelement<Button>("btnBuchungsstapelProbe").Text);
+                Assert.False(ui.Steuerelement<Button>("btnBankUndKassenabgleich").Enabled);
+                var mandanten = ui.Steuerelement<ComboBox>("cbMandantenAuswahl").Items.Cast<object>().ToList();
+                Assert.Equal(new object[] { string.Empty, daten.VeranstalterNord, daten.VeranstalterSued }, mandanten);
+                var jahre = ui.Steuerelement<ComboBox>("cboBuchungsJahre").Items.Cast<string>().ToList();
+                Assert.Equal(Enumerable.Range(Testdaten.Vormonat.Year, DateTime.Today.Year - Testdaten.Vormonat.Year + 1).Select(j => j.ToString()), jahre);
+                ui.Auswaehlen("cboBuchungsJahre", Testdaten.Vormonat.Year.ToString());
+                var monate = ui.Steuerelement<ComboBox>("cboBuchungsMonat").Items.Cast<string>().ToList();
+                Assert.Equal(Testdaten.Vormonat.Month, monate.Count);
+                Assert.Equal("Jänner", monate[0]);
+            });
+        }
+    }
+}
