@@ -25,6 +25,7 @@ namespace BMDSchnittstelle.Tests
         {
             string austausch = Path.Combine(ui.Ordner, "Austausch");
             Testdaten.Einstellungen(austausch);
+            daten.Re1004.BuchhaltungsstapelNummer = 4;
             ui.Bedienen(() =>
             {
                 ui.Zeitraum(Testdaten.Vormonat);
@@ -46,13 +47,155 @@ namespace BMDSchnittstelle.Tests
                 Assert.True(File.Exists(Path.Combine(austausch, "Rechnung_1001.pdf")));
                 Assert.Contains(TLS("TLS_Verarbeitungbeendet"), ui.Meldungen);
                 foreach (var c in new[] { daten.Re1001, daten.Re1002, daten.Gu2001, daten.Storno1003, daten.Re1004 })
-                    Assert.True(c.inBuchhaltungUebertragen && c.BuchhaltungsstapelNummer == 1 && c.BuchhaltungsstapelDatum == DateTime.Today);
+                    Assert.True(c.inBuchhaltungUebertragen && c.BuchhaltungsstapelNummer == 5 && c.BuchhaltungsstapelDatum == DateTime.Today);
                 Assert.False(daten.Laufend1005.inBuchhaltungUebertragen);
                 Assert.Contains("inBuchhaltungUebertragen=\"True\"", File.ReadAllText(Path.Combine(ui.Ordner, "K3Daten.xml")));
 
                 ui.Klicken("btnBuchungsstapelerzeugen");
                 Assert.Single(ui.Datei("EXTF_Buchungsstapel*.csv"));
             });
+        }
+
+        private static readonly string[] KurzformVormonat =
+        {
+            "KZ7;20001;;Huber Maria;;1;", "KZ7;20001;;Huber Maria;;1;", "KZ7;20002;;Gruber Josef;;1;", "KZ7;20002;;Gruber Josef;RK10;0,1;",
+            "KZ7;20001;;Huber Maria;;1;", "KZ7;29999;;Wimmer Peter;;1;",
+        };
+
+        private bool Markiert => new[] { daten.Re1001, daten.Re1002, daten.Gu2001, daten.Storno1003, daten.Re1004, daten.Laufend1005 }.Any(c => c.inBuchhaltungUebertragen);
+
+        [Fact]
+        public void Buchungsstapel_Probe_schreibt_dieselben_Zeilen_und_markiert_nichts()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            ui.Bedienen(() =>
+            {
+                ui.Zeitraum(Testdaten.Vormonat);
+                ui.Klicken("btnBuchungsstapelProbe");
+                string[] z = ui.Datei("EXTF_Buchungsstapel*Probe.csv");
+                Assert.Equal(8, z.Length);
+                Assert.Equal("20002;1003;96,00", Kurz(z[7], "konto", "belegnr", "betrag"));
+                Assert.False(Markiert);
+            });
+        }
+
+        [Fact]
+        public void Laufende_Daten_Probe_nimmt_den_laufenden_Monat_und_offene_Stornos_ohne_Auswahl_und_markiert_nichts()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            ui.Bedienen(() =>
+            {
+                ui.Klicken("btnLaufendeDatenProbe");
+                string[] z = ui.Datei("EXTF_Buchungsstapel" + DateTime.Today.Year + DateTime.Today.ToString("MMMM", new System.Globalization.CultureInfo("de-AT")) + "*Probe.csv");
+                Assert.Equal(new[] { "20001;1005;144,00", "20002;1003;96,00" }, z.Skip(1).Select(l => Kurz(l, "konto", "belegnr", "betrag")));
+                Assert.False(Markiert);
+            });
+        }
+
+        [Fact]
+        public void Kurzform_erzeugen_schreibt_die_kurzen_Zeilen_und_markiert()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            ui.Bedienen(() =>
+            {
+                ui.Zeitraum(Testdaten.Vormonat);
+                ui.Klicken("btnBuchungsstapelKurzform");
+                Assert.Equal(KurzformVormonat, ui.Datei("EXTF_BuchungsstapelKurzform*.csv"));
+                Assert.True(daten.Re1002.inBuchhaltungUebertragen);
+            });
+        }
+
+        [Fact]
+        public void Kurzform_Probe_markiert_nichts()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            ui.Bedienen(() =>
+            {
+                ui.Zeitraum(Testdaten.Vormonat);
+                ui.Klicken("btnBuchungsstapelKurzformProbe");
+                Assert.Equal(KurzformVormonat, ui.Datei("EXTF_BuchungsstapelKurzform*Probe.csv"));
+                Assert.False(Markiert);
+            });
+        }
+
+        [Fact]
+        public void Laufende_Daten_Kurzform_Probe_nimmt_den_laufenden_Monat()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            ui.Bedienen(() =>
+            {
+                ui.Klicken("btnLaufendeDatenProbeKurzform");
+                Assert.Equal(new[] { "KZ7;20001;;Huber Maria;;1;" }, ui.Datei("EXTF_BuchungsstapelKurzform*Probe.csv"));
+                Assert.False(Markiert);
+            });
+        }
+
+        [Fact]
+        public void Kurzform_unten_nimmt_die_Rechnungen_des_Monats_mit_Benutzerkuerzel_und_Personenkonto()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            ui.Bedienen(() =>
+            {
+                ui.Zeitraum(Testdaten.Vormonat);
+                ui.Klicken("btnBuchungsstapelKurzformErzeugen");
+                string u = Environment.UserName;
+                Assert.Equal(new[]
+                {
+                    "KZ7;20001;20001;Huber Maria;K01;1;" + u, "KZ7;20001;20001;Huber Maria;K01;1;" + u, "KZ7;20002;20002;Gruber Josef;K01;1;" + u,
+                    "KZ7;20002;20002;Gruber Josef;RK10;0,1;" + u, "KZ7;20001;;Huber Maria;120000;1;", "KZ7;29999;29999;Wimmer Peter;K02;1;" + u,
+                }, ui.Datei("EXTF_BuchungsstapelKurzform*.csv"));
+                Assert.True(daten.Gu2001.inBuchhaltungUebertragen);
+                Assert.False(daten.Storno1003.inBuchhaltungUebertragen);
+            });
+        }
+
+        [Fact]
+        public void Ohne_Jahr_oder_Monat_oder_Einstellungen_kommt_die_Meldung_und_keine_Datei()
+        {
+            ui.Bedienen(() =>
+            {
+                ui.Klicken("btnBuchungsstapelProbe");
+                Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+                ui.Handler("loadProps");
+                ui.Klicken("btnBuchungsstapelKurzformProbe");
+                ui.Auswaehlen("cboBuchungsJahre", Testdaten.Vormonat.Year.ToString());
+                ui.Klicken("btnBuchungsstapelKurzform");
+                ui.Klicken("btnPreCheckData");
+                Assert.Equal(new[] { TLS("TLS_ErstGrundlagendatenerstellen"), TLS("TLS_Buchungsjahrauswählen"), TLS("TLS_Buchungsmonatauswählen"), TLS("TLS_Buchungsmonatauswählen") }, ui.Meldungen);
+                Assert.Empty(Directory.GetFiles(Path.Combine(Oberflaeche.ExeOrdner, "BMD"), "*.csv"));
+                Assert.False(Markiert);
+            });
+        }
+
+        [Fact]
+        public void Fehlende_Debitorennummer_bricht_mit_AbbruchExport_ab_ohne_Markierung_und_Datei()
+        {
+            var props = Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            props.RegelFuerFehlendeDebitorenNummer = PropertiesForBMD.fehlendeDebitorenNummer.AbbruchExport;
+            frmPropertiesKontenrahmen.speichereEinstellungen(props, frmPropertiesKontenrahmen.einstellungsDatei("PropertiesForBMD", ""));
+            var fehler = Assert.Throws<Exception>(() => ui.Bedienen(() =>
+            {
+                ui.Zeitraum(Testdaten.Vormonat);
+                ui.Klicken("btnBuchungsstapelerzeugen");
+            }));
+            Assert.EndsWith("Wimmer", fehler.Message.Replace("Peter ", ""));
+            Assert.Empty(Directory.GetFiles(Path.Combine(Oberflaeche.ExeOrdner, "BMD"), "*.csv"));
+            Assert.False(Markiert);
+        }
+
+        [Fact]
+        public void Mit_Replikation_bekommt_jede_markierte_Rechnung_einen_Journaleintrag()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            K3Daten.globaleWerte.Instance().nutzeReplikation = true;
+            ui.Bedienen(() =>
+            {
+                ui.Zeitraum(Testdaten.Vormonat);
+                ui.Klicken("btnBuchungsstapelerzeugen");
+            });
+            var journal = new DevExpress.Xpo.XPCollection<K3Daten.tblReplikation>(ui.Session).Select(r => r.RepGuid).ToList();
+            Assert.Equal(7, journal.Count);
+            Assert.Contains(daten.Gu2001.repGuid, journal);
         }
 
         private string TLS(string name) => (string)typeof(frmBMDSchnittstelle).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ui.Form);

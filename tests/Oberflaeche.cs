@@ -76,6 +76,8 @@ namespace BMDSchnittstelle.Tests
                 FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (text != null) Meldungen.Add((string)text.GetValue(f));
                 if (grid != null) Einstellungen(grid.SelectedObject);
+                foreach (ComboBox name in f.Controls.OfType<ComboBox>().Where(c => c.Text.EndsWith(".csv") && !Path.IsPathRooted(c.Text)))
+                    name.Text = Path.Combine(Ordner, name.Text);
                 f.BeginInvoke((Action)(() => { if (grid != null) f.Close(); else f.AcceptButton.PerformClick(); }));
             }
         }
@@ -87,8 +89,11 @@ namespace BMDSchnittstelle.Tests
         public void Klicken(string button) => Steuerelement<Button>(button).PerformClick();
 
         /// <summary>Ruft einen Handler auf, dessen Button versteckt oder gesperrt ist</summary>
-        public void Handler(string name) =>
-            typeof(frmBMDSchnittstelle).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Form, new object[] { Form, EventArgs.Empty });
+        public void Handler(string name)
+        {
+            MethodInfo m = typeof(frmBMDSchnittstelle).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance);
+            m.Invoke(Form, m.GetParameters().Length == 0 ? null : new object[] { Form, EventArgs.Empty });
+        }
 
         public void Auswaehlen(string combo, object eintrag) => Steuerelement<ComboBox>(combo).SelectedItem = eintrag;
 
