@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using K3Daten;
+using Xunit;
+
+namespace BMDSchnittstelle.Tests
+{
+    public class EinstellungenUndStammdatenTests
+    {
+        private readonly Oberflaeche ui = new Oberflaeche();
+        private readonly Testdaten daten;
+
+        public EinstellungenUndStammdatenTests()
+        {
+            daten = new Testdaten(ui.Session, null);
+        }
+
+        private T Feld<T>(string name) => (T)typeof(frmBMDSchnittstelle).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ui.Form);
+
+        [Fact]
+        public void Einstellungen_BMD_werden_beim_Schliessen_gespeichert_und_nach_Neustart_geladen()
+        {
+            ui.Einstellungen = e => ((PropertiesForBMD)e).BeraterNummer = "4711";
+            ui.Bedienen(() =>
+            {
+                Assert.False(Feld<bool>("datev"));
+                ui.Klicken("btnLoadProps");
+                Assert.True(Feld<bool>("datev"));
+            });
+            Assert.Contains("<BeraterNummer>4711</BeraterNummer>", File.ReadAllText(Path.Combine(Oberflaeche.ExeOrdner, "BMD", "PropertiesForBMD.xml")));
+            ui.Bedienen(() => Assert.Equal("4711", Feld<PropertiesForBMD>("PropertiesClass").BeraterNummer));
+        }
+
+        [Fact]
+        public void Einstellungen_Kontenrahmen_gelten_fuer_den_Export()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            File.Delete(Path.Combine(Oberflaeche.ExeOrdner, "BMD", "Kontenrahmen.xml"));
+            ui.Einstellungen = e => ((PropertiesKontenrahmen)e).ErloesKonto20 = "4000";
+            ui.Bedienen(() =>
+            {
+                ui.Zeitraum(Testdaten.Vormonat);
+                ui.Klicken("btnBuchungsstapelProbe");
+                Assert.Equal(Feld<string>("TLS_ErstGrundlagendatenerstellen"), ui.Meldungen.Single());
+                ui.Klicken("btnOpenKontenrahmen");
+                ui.Klicken("btnBuchungsstapelProbe");
+                Assert.Equal("4000", ui.Datei("EXTF_Buchungsstapel*Probe.csv")[1].Split(';')[2]);
+            });
+        }
+
+        [Fact]
+        public void Mandantenauswahl_nimmt_nur_die_Rechnungen_des_Veranstalters_mit_seinen_Einstellungen()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"), "Seminarhaus Süd");
+            ui.Bedienen(() =>
+            {
+                ui.Auswaehlen("cbMandantenAuswahl", daten.VeranstalterSued);
+                ui.Zeitraum(Testdaten.Vormonat);
+                Assert.EndsWith("unverarbeitete Buchungen: </b>1", ui.Steuerelement<DevExpress.XtraEditors.LabelControl>("labelControl1").Text);
+                ui.Klicken("btnBuchungsstapelProbe");
+                Assert.Equal(new[] { "1004" }, ui.Datei("EXTF_Buchungsstapel*Probe.csv").Skip(1).Select(z => z.Split(';')[5]));
+                ui.Auswaehlen("cbMandantenAuswahl", string.Empty);
+                Assert.False(Feld<bool>("datev"));
+            });
+        }
+
+        [Fact]
+        public void PreCheck_nennt_genau_die_Zahler_ohne_Debitorennummer()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            ui.Bedienen(() =>
+            {
+                ui.Zeitraum(Testdaten.Vormonat);
+                ui.Klicken("btnPreCheckData");
+                ui.Auswaehlen("cbMandantenAuswahl", daten.VeranstalterNord);
+                ui.Zeitraum(Testdaten.Vormonat);
+                ui.Klicken("btnPreCheckData");
+                Assert.Equal(new[] { Feld<string>("TLS_DebitorenFehlen") + "\r\nPeter Wimmer", Feld<string>("TLS_KeineDebitorenFehlen") }, ui.Meldungen);
+            });
+        }
+
+        [Fact]
+        public void Sachkonten_Exportieren_schreibt_Personen_mit_Anredecode_und_Kostenstellen()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            ui.Bedienen(() =>
+            {
+                ui.Klicken("btnExportSachkonten");
+                Assert.Equal(new[]
+                {
+                    new PersonenStammdaten().getUeberschriften(),
+                    "20001;Huber;Maria;2;Maria Huber;Hauptplatz 1;4020;AT;;",
+                    "20002;Gruber;Josef;Herr;Josef Gruber;Hauptplatz 1;4020;AT;;",
+                }, ui.Datei("Personenstammdaten*.csv"));
+                Assert.Equal(new[] { "Kostentyp;Kostennummer;Bezeichnung", "1;120100;Buchhaltung Grundkurs", "1;120200;Lohnverrechnung" }, ui.Datei("Kostenstellenstammdaten*.csv"));
+            });
+        }
+
+        [Fact]
+        public void Bank_und_Kassenabgleich_schreibt_zuerst_den_Kopfsatz()
+        {
+            var props = Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            daten.Re1001.isProcessedCashTermine = true;
+            daten.Re1001.bezahltAm = Testdaten.Vormonat.AddDays(12);
+            ui.Bedienen(() =>
+            {
+                ui.Zeitraum(Testdaten.Vormonat);
+                ui.Handler("simpleButtonBankProbe_Click");
+                string[] z = ui.Datei("EXTF_BankUndKassenabgleich*Probe.csv");
+                string von = Testdaten.Vormonat.ToString("yyyyMMdd");
+                Assert.Matches("^[0-9]+;;RE;;;[0-9]{4}0101;4;" + von + ";" + Testdaten.Vormonat.AddMonths(1).AddDays(-1).ToString("yyyyMMdd") + ";RE [^;]+ " + Testdaten.Vormonat.Year + ";EUR$", z[0]);
+                Assert.Equal(Buchungsstapel.getUeberschriften(), z[1]);
+                Assert.False(daten.Re1001.inBuchhaltungUebertragenKasse);
+            });
+        }
+    }
+}
