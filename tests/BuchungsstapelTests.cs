@@ -13,7 +13,7 @@ namespace BMDSchnittstelle.Tests
 
         public BuchungsstapelTests()
         {
-            daten = new Testdaten(ui.Session, null);
+            daten = new Testdaten(ui.Session);
         }
 
         private static string Feld(string zeile, string spalte) => zeile.Split(';')[Array.IndexOf(Buchungsstapel.getUeberschriften().Split(';'), spalte)];

@@ -14,7 +14,7 @@ namespace BMDSchnittstelle.Tests
 
         public EinstellungenUndStammdatenTests()
         {
-            daten = new Testdaten(ui.Session, null);
+            daten = new Testdaten(ui.Session);
         }
 
         private T Feld<T>(string name) => (T)typeof(frmBMDSchnittstelle).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ui.Form);
@@ -101,7 +101,7 @@ namespace BMDSchnittstelle.Tests
         [Fact]
         public void Bank_und_Kassenabgleich_schreibt_zuerst_den_Kopfsatz()
         {
-            var props = Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
             daten.Re1001.isProcessedCashTermine = true;
             daten.Re1001.bezahltAm = Testdaten.Vormonat.AddDays(12);
             ui.Bedienen(() =>

@@ -11,7 +11,7 @@ namespace BMDSchnittstelle.Tests
         public void Start_zeigt_Fenster_Mandanten_und_Jahre_und_Jahr_zeigt_beendete_Monate()
         {
             var ui = new Oberflaeche();
-            var daten = new Testdaten(ui.Session, null);
+            var daten = new Testdaten(ui.Session);
             ui.Bedienen(() =>
             {
                 Assert.Equal("BMD Schnittstelle", ui.Form.Text);
@@ -20,7 +20,8 @@ namespace BMDSchnittstelle.Tests
                 var mandanten = ui.Steuerelement<ComboBox>("cbMandantenAuswahl").Items.Cast<object>().ToList();
                 Assert.Equal(new object[] { string.Empty, daten.VeranstalterNord, daten.VeranstalterSued }, mandanten);
                 var jahre = ui.Steuerelement<ComboBox>("cboBuchungsJahre").Items.Cast<string>().ToList();
-                Assert.Equal(Enumerable.Range(Testdaten.Vormonat.Year, DateTime.Today.Year - Testdaten.Vormonat.Year + 1).Select(j => j.ToString()), jahre);
+                var aeltesteOffene = daten.Re1001.dokErstelltAm;
+                Assert.Equal(Enumerable.Range(0, 2).Select(aeltesteOffene.AddYears).TakeWhile(d => d < DateTime.Today).Select(d => d.Year.ToString()), jahre);
                 ui.Auswaehlen("cboBuchungsJahre", Testdaten.Vormonat.Year.ToString());
                 var monate = ui.Steuerelement<ComboBox>("cboBuchungsMonat").Items.Cast<string>().ToList();
                 Assert.Equal(Testdaten.Vormonat.Month, monate.Count);

@@ -22,7 +22,7 @@ namespace BMDSchnittstelle.Tests
         public tblTeilnehmer VeranstalterNord, VeranstalterSued, Huber, Gruber, Wimmer;
         public tblCashTermine Re1001, Re1002, Gu2001, Storno1003, Re1004, Laufend1005;
 
-        public Testdaten(Session session, string austauschOrdner)
+        public Testdaten(Session session)
         {
             s = session;
             VeranstalterNord = Person("Bildungswerk Nord", null, null);
