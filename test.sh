@@ -1,6 +1,8 @@
 #!/bin/bash
 # Baut alles und führt die Tests unter Mono (in xvfb-run) aus; letzte Zeile: "N passed, N failed"
 cd "$(dirname "$0")"
+# Mono richtet Encoding.Default nach dem Locale; ohne UTF-8 würden Umlaute in den CSV-Dateien zu "?"
+export LC_ALL=C.UTF-8
 dotnet build -nologo -v q BMDSchnittstelle.slnx || exit 1
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 cd tests/bin/Debug/net48
