@@ -215,8 +215,8 @@ namespace BMDSchnittstelle
                 + "betrag" + strSeparator + "steuer" + strSeparator + "buchtyp" + strSeparator + "buchsymbol" + strSeparator
                 + "prozent" + strSeparator + "steuercode" + strSeparator + "buchcode" + strSeparator
                 + "periode" + strSeparator + "valutadatum" + strSeparator + "leistungsdatum" + strSeparator
-                + "zziel" + strSeparator + "skotopz" + strSeparator + "skontotage" + strSeparator
-                + "skontotopz2" + strSeparator + "skontotage2" + strSeparator + "skontopz3" + strSeparator + "skontotage3" + strSeparator + "skontopz4" + strSeparator + "skontotage4" + strSeparator
+                + "zziel" + strSeparator + "skontopz" + strSeparator + "skontotage" + strSeparator
+                + "skontopz2" + strSeparator + "skontotage2" + strSeparator + "skontopz3" + strSeparator + "skontotage3" + strSeparator + "skontopz4" + strSeparator + "skontotage4" + strSeparator
                 + "skontofreikz" + strSeparator + "gegenbuchkz" + strSeparator + "verbuchkz" + strSeparator + "menge" + strSeparator
                 + "extart" + strSeparator + "extid" + strSeparator + "kost" + strSeparator + "kobetrag" + strSeparator + "koperiode" + strSeparator + "koextart" + strSeparator
                 + "koextid" + strSeparator + "verbuchstatus" + strSeparator + "archivnr" + strSeparator + "dokumentennr";

@@ -57,8 +57,8 @@ namespace BMDSchnittstelle
                 header.Datum_bis = (heute);
                 header.Bezeichnung = "RE " + dtZ + " " + jahr;
 
-                date1 = DateTime.Parse(s + Convert.ToInt16(jahr).ToString());
-                date2 = DateTime.Parse(e + Convert.ToInt16(jahr).ToString());
+                date1 = DateTime.Parse(s + "." + Convert.ToInt16(jahr).ToString());
+                date2 = DateTime.Parse(e + "." + Convert.ToInt16(jahr).ToString());
 
             }
             else
@@ -90,8 +90,8 @@ namespace BMDSchnittstelle
                     }
                 }
 
-                date1 = DateTime.Parse(s + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()).ToString());
-                date2 = DateTime.Parse(e + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()).ToString());
+                date1 = DateTime.Parse(s + "." + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()).ToString());
+                date2 = DateTime.Parse(e + "." + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()).ToString());
             }
             #endregion datum ok
 
@@ -192,7 +192,7 @@ namespace BMDSchnittstelle
                                     kurseskurseCostCentreNumber = preCT.Replace(" ", "");
 
                                     preCT += " " + cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.DisplayedKursName;
-                                    preCT += " " + cT.Besteller.DisplayNameFullTitelsReverse;
+                                    preCT += " " + cT.Besteller?.DisplayNameFullTitelsReverse;
                                     preCT = StringAndMiscExtensions.Umlaute(preCT);
                                     preCT = StringAndMiscExtensions.replaceUnSupportedSigns(preCT);
                                     claimingText = preCT;
@@ -202,7 +202,7 @@ namespace BMDSchnittstelle
                                 else
                                 {
                                     string preCT = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description;
-                                    preCT += " " + cT.Besteller.DisplayNameFullTitelsReverse;
+                                    preCT += " " + cT.Besteller?.DisplayNameFullTitelsReverse;
                                     gKontoFallBack = cT.ReferenzTeilnehmerTarif.RefIDToTarif.ErloeskontoGrundumsatz;
                                     kostenstelleFallback = cT.ReferenzTeilnehmerTarif.RefIDToTarif.KostenstelleGrundumsatz;
 
@@ -224,7 +224,7 @@ namespace BMDSchnittstelle
 
                                     string tarifIDString = "V" + cT.ReferenzTeilnehmerTarif.AutoIDNMTeilnehmerTarife.ToString();
                                     int stringCollect = tarifIDString.Length;
-                                    preCT = preCT.Substring(0, 12 - stringCollect);
+                                    preCT = preCT.Substring(0, Math.Max(0, Math.Min(preCT.Length, 12 - stringCollect)));
 
                                     claimingText = preCT + tarifIDString;
 
@@ -314,7 +314,7 @@ namespace BMDSchnittstelle
 
                                 string debitorenKonto = string.Empty;
 
-                                if (cT.Besteller.TNID == cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID)
+                                if (cT.Besteller == null || cT.Besteller.TNID == cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID)
                                 {
                                     tnIDforDeK = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID;
                                     debiKredKonto = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
@@ -341,10 +341,11 @@ namespace BMDSchnittstelle
                                     string u = r["USTBetrag"].ToString().Replace(",", ".");
                                     decimal tust = Convert.ToDecimal(u, System.Globalization.CultureInfo.InvariantCulture);
 
-                                    decimal tprozent = cT.UmsatzSteuerHauptbetrag;
+                                    decimal tprozent = Convert.ToDecimal(r["UST"].ToString().Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
 
-                                    decimal tNetto = KursOrganizer.classes.BruttoNetto.getCalculatedNettoValue(tbrutto + totalRabatt, tprozent, publicProperties.Instance().PropertiesClass);
-                                    decimal tSteuer = (tbrutto + totalRabatt) - tNetto;
+                                    decimal zeilenRabatt = tprozent == cT.UmsatzSteuerHauptbetrag ? totalRabatt : 0;
+                                    decimal tNetto = KursOrganizer.classes.BruttoNetto.getCalculatedNettoValue(tbrutto + zeilenRabatt, tprozent, publicProperties.Instance().PropertiesClass);
+                                    decimal tSteuer = (tbrutto + zeilenRabatt) - tNetto;
 
                                     rr.UserKuerzel = currentUserKuerzel;
                                     rr.satzart = 0;
@@ -354,12 +355,12 @@ namespace BMDSchnittstelle
                                     rr.buchdatum = cT.dokErstelltAm;
                                     rr.belegdatum = cT.dokErstelltAm;
                                     rr.belegnr = cT.GroupForSummaryInt.ToString();
-                                    rr.betrag = tbrutto + totalRabatt;
+                                    rr.betrag = tbrutto + zeilenRabatt;
                                     rr.steuer = tSteuer * -1;
                                     rr.buchtyp = 1;
                                     rr.buchcode = 1;
                                     rr.buchsymbol = detectBuchungsCode(cT);
-                                    rr.prozent = cT.UmsatzSteuerHauptbetrag;
+                                    rr.prozent = tprozent;
                                     rr.steuercode = 1;
                                     rr.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
                                     rr.valutadatum = cT.dokErstelltAm;
@@ -396,6 +397,7 @@ namespace BMDSchnittstelle
 
                                     #region rabattkarten
                                     
+                                        if (tprozent == cT.UmsatzSteuerHauptbetrag)
                                         foreach (rabattkartenDataTableMapper item in RabattDatatablreMapper)
                                         {
                                             tblMitgliedschaft mitgliedschaftModel = tblMitgliedschaftCollection.Where(cf => cf.Description == item.Rabattkartenname).FirstOrDefault();
@@ -493,9 +495,10 @@ namespace BMDSchnittstelle
 
                             if (!processedCashTerminsDictionary.ContainsKey(cT.AutoIDCashTermin) && cT.GroupForGutschrift > 0)
                             {
+                                dtUST.Rows.Clear();
                                 foreach (tblCashTermine c in processerList)
                                 {
-                                    if (c.GroupForGutschrift == cT.GroupForGutschrift)
+                                    if (c.GroupForGutschrift == cT.GroupForGutschrift && !processedCashTerminsDictionary.ContainsKey(c.AutoIDCashTermin))
                                     {
                                         processedCashTerminsDictionary.Add(c.AutoIDCashTermin, c);
 
@@ -525,7 +528,7 @@ namespace BMDSchnittstelle
                                 {
                                     string preCT = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer;
                                     preCT += " " + cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.DisplayedKursName;
-                                    preCT += " " + cT.Besteller.DisplayNameFullTitelsReverse;
+                                    preCT += " " + cT.Besteller?.DisplayNameFullTitelsReverse;
                                     preCT = StringAndMiscExtensions.Umlaute(preCT);
                                     preCT = StringAndMiscExtensions.replaceUnSupportedSigns(preCT);
                                     claimingText = preCT;
@@ -535,7 +538,7 @@ namespace BMDSchnittstelle
                                 else
                                 {
                                     string preCT = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description;
-                                    preCT += " " + cT.Besteller.DisplayNameFullTitelsReverse;
+                                    preCT += " " + cT.Besteller?.DisplayNameFullTitelsReverse;
                                     gKontoFallBack = cT.ReferenzTeilnehmerTarif.RefIDToTarif.ErloeskontoGrundumsatz;
                                     kostenstelleFallback = cT.ReferenzTeilnehmerTarif.RefIDToTarif.KostenstelleGrundumsatz;
 
@@ -557,7 +560,7 @@ namespace BMDSchnittstelle
 
                                     string tarifIDString = "V" + cT.ReferenzTeilnehmerTarif.AutoIDNMTeilnehmerTarife.ToString();
                                     int stringCollect = tarifIDString.Length;
-                                    preCT = preCT.Substring(0, 12 - stringCollect);
+                                    preCT = preCT.Substring(0, Math.Max(0, Math.Min(preCT.Length, 12 - stringCollect)));
 
                                     claimingText = preCT + tarifIDString;
 
@@ -599,7 +602,7 @@ namespace BMDSchnittstelle
 
                                 string debiKredKonto = string.Empty;
                                 string debiKredKontoCopy = string.Empty;
-                                if (cT.Besteller.TNID == cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID)
+                                if (cT.Besteller == null || cT.Besteller.TNID == cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID)
                                 {
                                     tnIDforDeK = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID;
 
@@ -669,21 +672,22 @@ namespace BMDSchnittstelle
                                     string u = r["UST"].ToString().Replace(",", ".");
                                     decimal tust = Convert.ToDecimal(u, System.Globalization.CultureInfo.InvariantCulture);
 
-                                    decimal tNetto = KursOrganizer.classes.BruttoNetto.getCalculatedNettoValue(tbrutto + totalRabatt, tust, publicProperties.Instance().PropertiesClass);
-                                    decimal tSteuer = (tbrutto + totalRabatt) - tNetto;
+                                    decimal zeilenRabatt = tust == cT.UmsatzSteuerHauptbetrag ? totalRabatt : 0;
+                                    decimal tNetto = KursOrganizer.classes.BruttoNetto.getCalculatedNettoValue(tbrutto + zeilenRabatt, tust, publicProperties.Instance().PropertiesClass);
+                                    decimal tSteuer = (tbrutto + zeilenRabatt) - tNetto;
 
                                     rr.satzart = 0;
                                     rr.konto = debiKredKontoCopy;
                                     rr.gkonto = gKontoFallBack;
                                     rr.buchdatum = cT.dokErstelltAm;
                                     rr.belegdatum = cT.dokErstelltAm;
-                                    rr.belegnr = cT.GroupForSummaryInt.ToString();
-                                    rr.betrag = tbrutto + totalRabatt;
+                                    rr.belegnr = cT.GroupForGutschrift.ToString();
+                                    rr.betrag = tbrutto + zeilenRabatt;
                                     rr.steuer = tSteuer * -1;
                                     rr.buchtyp = 1;
                                     rr.buchcode = 2;
                                     rr.buchsymbol = detectBuchungsCode(cT);
-                                    rr.prozent = cT.UmsatzSteuerHauptbetrag;
+                                    rr.prozent = tust;
                                     rr.steuercode = 1;
                                     rr.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
                                     rr.valutadatum = cT.dokErstelltAm;
@@ -703,7 +707,7 @@ namespace BMDSchnittstelle
                                     rr.extart = "60";
                                     rr.extid = "";
                                     rr.kost = kostenstelleFallback;
-                                    rr.kobetrag = tbrutto;
+                                    rr.kobetrag = tNetto;
                                     rr.koperiode = cT.dokErstelltAm.ToString("yyyyMM");
                                     rr.koextart = "60";
                                     rr.verbuchstatus = 0;
@@ -722,6 +726,7 @@ namespace BMDSchnittstelle
                                     #region rabattkarten
 
 
+                                    if (tust == cT.UmsatzSteuerHauptbetrag)
                                     foreach (rabattkartenDataTableMapper item in RabattDatatablreMapper)
                                         {
                                             tblMitgliedschaft mitgliedschaftModel = tblMitgliedschaftCollection.Where(cf => cf.Description == item.Rabattkartenname).FirstOrDefault();
@@ -739,7 +744,7 @@ namespace BMDSchnittstelle
                                                 rcopy.gkonto = mitgliedschaftModel.ErloeskontoGrundumsatz;
                                                 rcopy.buchdatum = cT.dokErstelltAm;
                                                 rcopy.belegdatum = cT.dokErstelltAm;
-                                                rcopy.belegnr = cT.GroupForSummaryInt.ToString();
+                                                rcopy.belegnr = cT.GroupForGutschrift.ToString();
                                                 rcopy.betrag = rabattustBetrag * -1;
                                                 rcopy.steuer = rabattTaxAmount;
                                                 rcopy.buchtyp = 1;

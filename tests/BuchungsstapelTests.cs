@@ -32,13 +32,14 @@ namespace BMDSchnittstelle.Tests
                 ui.Klicken("btnBuchungsstapelerzeugen");
                 string[] z = ui.Datei("EXTF_Buchungsstapel*.csv");
                 Assert.Equal(Buchungsstapel.getUeberschriften(), z[0]);
+                Assert.Contains(";zziel;skontopz;skontotage;skontopz2;skontotage2;", z[0]);
                 Assert.Equal(new[]
                 {
                     "20001;4100;1001;180,00;-30,00;1;AR;150,00",
-                    "20001;4100;1001;44,00;-7,33;1;AR;36,67",
+                    "20001;4100;1001;44,00;-4,00;1;AR;40,00",
                     "20002;4100;1002;264,00;-44,00;1;AR;220,00",
                     "20002;4190;1002;-24,00;4,00;1;AR;20,00",
-                    "20001;4100;0;60,00;-10,00;2;GU;60,00",
+                    "20001;4100;2001;60,00;-10,00;2;GU;50,00",
                     "29999;4100;1004;180,00;-30,00;1;AR;150,00",
                     "20002;4100;1003;96,00;16,00;1;ST;96,00",
                 }, z.Skip(1).Select(l => Kurz(l, "konto", "gkonto", "belegnr", "betrag", "steuer", "buchcode", "buchsymbol", "kobetrag")));
@@ -63,6 +64,49 @@ namespace BMDSchnittstelle.Tests
         };
 
         private bool Markiert => new[] { daten.Re1001, daten.Re1002, daten.Gu2001, daten.Storno1003, daten.Re1004, daten.Laufend1005 }.Any(c => c.inBuchhaltungUebertragen);
+
+        private static readonly string[] Sonderbelege = { "1006", "1007", "1010", "2002", "2003", "2004" };
+
+        private static readonly string[] RabattUndGutschriften =
+        {
+            "20002;1006;144,00;-24,00;20;1;120,00", "20002;1006;-24,00;4,00;20;1;20,00", "20002;1006;44,00;-4,00;10;1;40,00",
+            "20001;1007;12,00;-2,00;20;1;10,00", "20001;2002;12,00;-2,00;20;2;10,00",
+        };
+
+        private static string[] Sonderzeilen(string[] zeilen) =>
+            zeilen.Where(z => Sonderbelege.Contains(Feld(z, "belegnr"))).Select(z => Kurz(z, "konto", "belegnr", "betrag", "steuer", "prozent", "buchcode", "kobetrag")).ToArray();
+
+        [Fact]
+        public void Probe_bucht_Steuersaetze_je_Zeile_den_Rabatt_einmal_und_Gutschriftgruppen_ohne_Doppelte()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            daten.Sonderfaelle();
+            ui.Bedienen(() =>
+            {
+                ui.Zeitraum(Testdaten.Vormonat);
+                ui.Klicken("btnBuchungsstapelProbe");
+                Assert.Equal(RabattUndGutschriften.Concat(new[]
+                {
+                    "20001;1010;72,00;-12,00;20;1;60,00", "20002;2003;6,00;-1,00;20;2;6,00", "20001;1010;84,00;14,00;20;1;84,00",
+                }), Sonderzeilen(ui.Datei("EXTF_Buchungsstapel*Probe.csv")));
+            });
+        }
+
+        [Fact]
+        public void Kurzform_unten_bucht_Steuersaetze_je_Zeile_den_Rabatt_einmal_und_Gutschriften_unter_ihrer_Nummer()
+        {
+            Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            daten.Sonderfaelle();
+            ui.Bedienen(() =>
+            {
+                ui.Zeitraum(Testdaten.Vormonat);
+                ui.Klicken("btnBuchungsstapelKurzformErzeugen");
+                Assert.Equal(RabattUndGutschriften.Concat(new[]
+                {
+                    "20002;2003;6,00;-1,00;20;2;5,00", "20001;1010;72,00;-12,00;20;1;60,00", "20001;2004;84,00;-14,00;20;2;70,00",
+                }), Sonderzeilen(TLS("buchungsstapel").Split(new[] { "\r\n" }, StringSplitOptions.None)));
+            });
+        }
 
         [Fact]
         public void Buchungsstapel_Probe_schreibt_dieselben_Zeilen_und_markiert_nichts()

@@ -70,6 +70,7 @@ namespace BMDSchnittstelle.Tests
         public void PreCheck_nennt_genau_die_Zahler_ohne_Debitorennummer()
         {
             Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            new tblDebitorenKreditorenManagement(ui.Session) { RefTotblTeilnehmerDeKr = daten.Wimmer, DebitorenNummer = "" }.Save();
             ui.Bedienen(() =>
             {
                 ui.Zeitraum(Testdaten.Vormonat);
@@ -99,11 +100,17 @@ namespace BMDSchnittstelle.Tests
         }
 
         [Fact]
-        public void Bank_und_Kassenabgleich_schreibt_zuerst_den_Kopfsatz()
+        public void Bank_und_Kassenabgleich_schreibt_zuerst_den_Kopfsatz_dann_Zahlungen_des_Monats()
         {
             Testdaten.Einstellungen(Path.Combine(ui.Ordner, "Austausch"));
+            frmPropertiesKontenrahmen.speichereEinstellungen(new PropertiesKontenrahmen { KassenKonto = "2700" }, frmPropertiesKontenrahmen.einstellungsDatei("Kontenrahmen", ""));
             daten.Re1001.isProcessedCashTermine = true;
             daten.Re1001.bezahltAm = Testdaten.Vormonat.AddDays(12);
+            daten.Re1002.isProcessedCashTermine = true;
+            var zahlungen = new paymentAmountStatusList();
+            zahlungen.Data.Add(new paymentAmountStatus { dateOfPayment = Testdaten.Vormonat.AddDays(19), amountOfPayment = 100.00m });
+            zahlungen.Data.Add(new paymentAmountStatus { dateOfPayment = Testdaten.Vormonat.AddMonths(-1), amountOfPayment = 50.00m });
+            daten.Re1002.setPaymentAmountStatusList(zahlungen);
             ui.Bedienen(() =>
             {
                 ui.Zeitraum(Testdaten.Vormonat);
@@ -112,6 +119,9 @@ namespace BMDSchnittstelle.Tests
                 string von = Testdaten.Vormonat.ToString("yyyyMMdd");
                 Assert.Matches("^[0-9]+;;RE;;;[0-9]{4}0101;4;" + von + ";" + Testdaten.Vormonat.AddMonths(1).AddDays(-1).ToString("yyyyMMdd") + ";RE [^;]+ " + Testdaten.Vormonat.Year + ";EUR$", z[0]);
                 Assert.Equal(Buchungsstapel.getUeberschriften(), z[1]);
+                string bezahlt = Testdaten.Vormonat.AddDays(12).ToString("dd.MM.yyyy"), gezahlt = Testdaten.Vormonat.AddDays(19).ToString("dd.MM.yyyy");
+                Assert.Equal(new[] { "0;20001;2700;" + bezahlt + ";" + bezahlt + ";BA1001;120,00;", "0;20002;2700;" + gezahlt + ";" + gezahlt + ";BA1002;100,00;" },
+                    z.Skip(2).Select(l => string.Join(";", l.Split(';').Take(7)) + ";"));
                 Assert.False(daten.Re1001.inBuchhaltungUebertragenKasse);
             });
         }

@@ -21,6 +21,8 @@ namespace BMDSchnittstelle.Tests
         private readonly Session s;
         public tblTeilnehmer VeranstalterNord, VeranstalterSued, Huber, Gruber, Wimmer;
         public tblCashTermine Re1001, Re1002, Gu2001, Storno1003, Re1004, Laufend1005;
+        private readonly tblKursTimelineMainEntry kursNord;
+        private readonly tblTarife tarif;
 
         public Testdaten(Session session)
         {
@@ -31,10 +33,10 @@ namespace BMDSchnittstelle.Tests
             Gruber = Person("Gruber", "Josef", "Herr", "20002");
             Wimmer = Person("Wimmer", "Peter", "Herr");
             var pool = Speichern(new tblKursPool(s) { KostenstelleGrundumsatz = "120000" });
-            var kursNord = Speichern(new tblKursTimelineMainEntry(s) { Kursnummer = "K 01", DisplayedKursName = "Buchhaltung Grundkurs", CostCentre = 120100, KursIDReftblKursPool = pool, VeranstalterAdresse = VeranstalterNord });
+            kursNord = Speichern(new tblKursTimelineMainEntry(s) { Kursnummer = "K 01", DisplayedKursName = "Buchhaltung Grundkurs", CostCentre = 120100, KursIDReftblKursPool = pool, VeranstalterAdresse = VeranstalterNord });
             var kursSued = Speichern(new tblKursTimelineMainEntry(s) { Kursnummer = "K 02", DisplayedKursName = "Lohnverrechnung", CostCentre = 120200, KursIDReftblKursPool = pool, VeranstalterAdresse = VeranstalterSued });
             Speichern(new tblKursTimeline(s) { GuidKursID = kursNord, EndTime = Vormonat.AddDays(20) });
-            var tarif = Speichern(new tblTarife(s) { Description = "Kursgebühr Standard", ErloeskontoGrundumsatz = "4100", KostenstelleGrundumsatz = "110000" });
+            tarif = Speichern(new tblTarife(s) { Description = "Kursgebühr Standard", ErloeskontoGrundumsatz = "4100", KostenstelleGrundumsatz = "110000" });
             Speichern(new tblMitgliedschaft(s) { Description = "Rabattkarte 10%", RabattkarteGet = true, RabattkarteProzent = true, RabattInProzent = 10, ErloeskontoGrundumsatz = "4190", Buchhaltungssondernummer = "RK10" });
             Speichern(new centralGeneratedDocuments(s) { centralStorageID = 5, DocName = "Rechnung_1001.docx", docExt = ".docx", doc = Dokument("Rechnung 1001") });
 
@@ -51,6 +53,28 @@ namespace BMDSchnittstelle.Tests
             Laufend1005 = Rechnung(1005, Huber, null, tarif, VeranstalterNord, DateTime.Today.AddDays(1 - DateTime.Today.Day), 120m, 20m);
             Re1001.docID = 5;
             Re1001.Save();
+        }
+
+        /// <summary>
+        /// Weitere Belege des Vormonats: zwei Steuersätze mit Rabattkarte (1006), ohne Besteller (1007), Gutschriftgruppen,
+        /// deren Mitglieder schon über eine Rechnung (2002) oder als entwertete Gutschrift (2003) kommen, und eine entwertete
+        /// Position einer Rechnungsgruppe mit eigener Gutschriftgruppe (2004)
+        /// </summary>
+        public void Sonderfaelle()
+        {
+            Rechnung(1006, Gruber, kursNord, tarif, VeranstalterNord, Vormonat.AddDays(2), 100m, 20m).RabattkartenSpeicher = Re1002.RabattkartenSpeicher;
+            Rechnung(1006, Gruber, kursNord, tarif, VeranstalterNord, Vormonat.AddDays(2), 40m, 10m);
+            Rechnung(1007, Huber, kursNord, tarif, VeranstalterNord, Vormonat.AddDays(3), 10m, 20m).Besteller = null;
+            Rechnung(1008, Huber, kursNord, tarif, VeranstalterNord, Vormonat.AddDays(4), 30m, 20m).GroupForGutschrift = 2002;
+            Rechnung(0, Huber, kursNord, tarif, VeranstalterNord, Vormonat.AddDays(5), 10m, 20m).GroupForGutschrift = 2002;
+            Rechnung(1009, Gruber, kursNord, tarif, VeranstalterNord, Vormonat.AddDays(4), 20m, 20m).GroupForGutschrift = 2003;
+            var gutschrift = Rechnung(0, Gruber, kursNord, tarif, VeranstalterNord, Vormonat.AddDays(5), 5m, 20m);
+            gutschrift.GroupForGutschrift = 2003;
+            gutschrift.entwertet = true;
+            var storno = Rechnung(1010, Huber, kursNord, tarif, VeranstalterNord, Vormonat.AddDays(6), 70m, 20m);
+            storno.GroupForGutschrift = 2004;
+            storno.entwertet = true;
+            Rechnung(1010, Huber, kursNord, tarif, VeranstalterNord, Vormonat.AddDays(6), 60m, 20m);
         }
 
         private T Speichern<T>(T obj) where T : XPBaseObject

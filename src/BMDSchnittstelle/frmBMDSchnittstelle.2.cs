@@ -47,8 +47,8 @@ namespace BMDSchnittstelle
 				h.Datum_bis = summeJJJJMMTT;
 				h.Bezeichnung = "RE " + jjjjmmtt + " " + thisYear;
 					
-                dateMinThisYear = DateTime.Parse(von + Convert.ToInt16(thisYear).ToString());
-                dateMaxThisYear = DateTime.Parse(bis + Convert.ToInt16(thisYear).ToString());
+                dateMinThisYear = DateTime.Parse(von + "." + Convert.ToInt16(thisYear).ToString());
+                dateMaxThisYear = DateTime.Parse(bis + "." + Convert.ToInt16(thisYear).ToString());
             }
 			else {
 				if (cboBuchungsJahre.SelectedItem == null || cboBuchungsJahre.SelectedItem.ToString () == string.Empty) {
@@ -73,8 +73,8 @@ namespace BMDSchnittstelle
                     }
 				}
 					                
-                dateMinThisYear = DateTime.Parse(von + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()).ToString());
-                dateMaxThisYear = DateTime.Parse(bis + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()).ToString());
+                dateMinThisYear = DateTime.Parse(von + "." + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()).ToString());
+                dateMaxThisYear = DateTime.Parse(bis + "." + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()).ToString());
             }
             #endregion
 
@@ -171,14 +171,14 @@ namespace BMDSchnittstelle
 
                                 if (cT.ReferenzTeilnehmerTarif.GuidIDFromCourse != null)
                                 {
-                                    tarifbeschreibung = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer + " " + cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.DisplayedKursName + " " + cT.Besteller.DisplayNameFullTitelsReverse;
+                                    tarifbeschreibung = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer + " " + cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.DisplayedKursName + " " + cT.Besteller?.DisplayNameFullTitelsReverse;
                                     tarifbeschreibung = tarifbeschreibung.Umlaute();
                                     tarifbeschreibung = tarifbeschreibung.replaceUnSupportedSigns();
                                     Kostenstelle = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.CostCentre.ToString();
                                 }
                                 else
                                 {
-                                    String tarifbeschreibung0 = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description + " " + cT.Besteller.DisplayNameFullTitelsReverse;
+                                    String tarifbeschreibung0 = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description + " " + cT.Besteller?.DisplayNameFullTitelsReverse;
                                     Erloeskonto = cT.ReferenzTeilnehmerTarif.RefIDToTarif.ErloeskontoGrundumsatz;
                                     Kostenstelle = cT.ReferenzTeilnehmerTarif.RefIDToTarif.KostenstelleGrundumsatz;
                                     tarifbeschreibung0 = tarifbeschreibung0.Umlaute();
@@ -198,7 +198,7 @@ namespace BMDSchnittstelle
                                     String mapperFehlt0 = "V" + cT.ReferenzTeilnehmerTarif.AutoIDNMTeilnehmerTarife.ToString();
 
                                     Int32 len0 = mapperFehlt0.Length;
-                                    tarifbeschreibung0 = tarifbeschreibung0.Substring(0, 12-len0 );
+                                    tarifbeschreibung0 = tarifbeschreibung0.Substring(0, Math.Max(0, Math.Min(tarifbeschreibung0.Length, 12-len0)));
                                     
                                     tarifbeschreibung = tarifbeschreibung0 + mapperFehlt0;
             
@@ -280,10 +280,11 @@ namespace BMDSchnittstelle
                                         Decimal betrag = Convert.ToDecimal(st, CultureInfo.InvariantCulture);
                                         string st2 = r["USTBetrag"].ToString().Replace(",", ".");
                                         Decimal steuerBetrag = Convert.ToDecimal(st2, CultureInfo.InvariantCulture);
-                                        decimal prozentsatz = cT.UmsatzSteuerHauptbetrag;
-                                        decimal Netto = BruttoNetto.getCalculatedNettoValue(betrag + abzug, prozentsatz,
+                                        decimal prozentsatz = Convert.ToDecimal(r["UST"].ToString().Replace(",", "."), CultureInfo.InvariantCulture);
+                                        decimal zeilenAbzug = prozentsatz == cT.UmsatzSteuerHauptbetrag ? abzug : 0;
+                                        decimal Netto = BruttoNetto.getCalculatedNettoValue(betrag + zeilenAbzug, prozentsatz,
                                             K3.classes.publicProperties.Instance().PropertiesClass);
-                                        decimal steuer = (betrag + abzug) - Netto;
+                                        decimal steuer = (betrag + zeilenAbzug) - Netto;
                                         
                                         //satzart
                                         b1.satzart = 0;
@@ -293,12 +294,12 @@ namespace BMDSchnittstelle
                                         b1.belegdatum = cT.dokErstelltAm;
                                         b1.belegnr = cT.GroupForSummaryInt.ToString();
 
-                                        b1.betrag = betrag + abzug;
+                                        b1.betrag = betrag + zeilenAbzug;
                                         b1.steuer = -1*steuer;
                                         b1.buchtyp = 1;
                                         b1.buchcode = 1;
                                         b1.buchsymbol = detectBuchungsCode(cT);
-                                        b1.prozent = cT.UmsatzSteuerHauptbetrag;
+                                        b1.prozent = prozentsatz;
                                         b1.steuercode = 1;
                                         b1.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
                                         b1.valutadatum = cT.dokErstelltAm;
@@ -332,6 +333,7 @@ namespace BMDSchnittstelle
                                         this.buchungsstapel = buchungsstapel + b1.getDatensatz() + "\r\n";
                                         this.BuchungsstapelKurzForm = buchungsstapelKurzForm + b1.getDatensatzKurzForm() + "\r\n";
 
+                                        if (prozentsatz == cT.UmsatzSteuerHauptbetrag)
                                         foreach (rabattkartenDataTableMapper item in l)
                                         {
                                             tblMitgliedschaft m = mitgliedschaftdefinitions.Where(cf => cf.Description == item.Rabattkartenname).FirstOrDefault();
@@ -424,7 +426,7 @@ namespace BMDSchnittstelle
                             {
                                 foreach (tblCashTermine cTT in cash)
                                 {
-                                    if (cTT.GroupForGutschrift == cT.GroupForGutschrift)
+                                    if (cTT.GroupForGutschrift == cT.GroupForGutschrift && !cashRech.ContainsKey(cTT.AutoIDCashTermin))
                                     {                               
                                         cashRech.Add(cTT.AutoIDCashTermin, cTT);
 
@@ -452,7 +454,7 @@ namespace BMDSchnittstelle
 
                                 if (cT.ReferenzTeilnehmerTarif.GuidIDFromCourse != null)
                                 {
-                                    tarifbeschreibung = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer + " " + cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.DisplayedKursName + " " + cT.Besteller.DisplayNameFullTitelsReverse;
+                                    tarifbeschreibung = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer + " " + cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.DisplayedKursName + " " + cT.Besteller?.DisplayNameFullTitelsReverse;
                                     tarifbeschreibung = tarifbeschreibung.Umlaute();
                                     tarifbeschreibung = tarifbeschreibung.replaceUnSupportedSigns();
                                     Kostenstelle = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.CostCentre.ToString();
@@ -460,7 +462,7 @@ namespace BMDSchnittstelle
                                 }
                                 else
                                 {
-                                    String tarifbeschreibung0 = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description + " " + cT.Besteller.DisplayNameFullTitelsReverse;
+                                    String tarifbeschreibung0 = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description + " " + cT.Besteller?.DisplayNameFullTitelsReverse;
                                     Erloeskonto = cT.ReferenzTeilnehmerTarif.RefIDToTarif.ErloeskontoGrundumsatz;
                                     Kostenstelle = cT.ReferenzTeilnehmerTarif.RefIDToTarif.KostenstelleGrundumsatz;
                                     tarifbeschreibung0 = tarifbeschreibung0.Umlaute();
@@ -480,7 +482,7 @@ namespace BMDSchnittstelle
                                     String mapperFehlt0 = "V" + cT.ReferenzTeilnehmerTarif.AutoIDNMTeilnehmerTarife.ToString();
 
                                     Int32 len0 = mapperFehlt0.Length;
-                                    tarifbeschreibung0 = tarifbeschreibung0.Substring(0, 12 - len0);
+                                    tarifbeschreibung0 = tarifbeschreibung0.Substring(0, Math.Max(0, Math.Min(tarifbeschreibung0.Length, 12 - len0)));
 
                                     tarifbeschreibung = tarifbeschreibung0 + mapperFehlt0;
 
@@ -561,9 +563,10 @@ namespace BMDSchnittstelle
                                     Decimal betrag = Convert.ToDecimal(st, CultureInfo.InvariantCulture);
                                     string st2 = r["UST"].ToString().Replace(",", ".");
                                     Decimal steuerBetrag = Convert.ToDecimal(st2, CultureInfo.InvariantCulture);
-                                    Decimal Netto = BruttoNetto.getCalculatedNettoValue(betrag + abzug, steuerBetrag,
+                                    Decimal zeilenAbzug = steuerBetrag == cT.UmsatzSteuerHauptbetrag ? abzug : 0;
+                                    Decimal Netto = BruttoNetto.getCalculatedNettoValue(betrag + zeilenAbzug, steuerBetrag,
                                         K3.classes.publicProperties.Instance().PropertiesClass);
-                                    Decimal steuer = (betrag + abzug) - Netto;
+                                    Decimal steuer = (betrag + zeilenAbzug) - Netto;
 
                                     //satzart
                                     b1.satzart = 0;
@@ -571,14 +574,14 @@ namespace BMDSchnittstelle
                                     b1.gkonto = Erloeskonto;
                                     b1.buchdatum = cT.dokErstelltAm;
                                     b1.belegdatum = cT.dokErstelltAm;
-                                    b1.belegnr = cT.GroupForSummaryInt.ToString();
+                                    b1.belegnr = cT.GroupForGutschrift.ToString();
 
-                                    b1.betrag = betrag + abzug;
+                                    b1.betrag = betrag + zeilenAbzug;
                                     b1.steuer = -1 * steuer;
                                     b1.buchtyp = 1;
                                     b1.buchcode = 2;
                                     b1.buchsymbol = detectBuchungsCode(cT);
-                                    b1.prozent = cT.UmsatzSteuerHauptbetrag;
+                                    b1.prozent = steuerBetrag;
                                     b1.steuercode = 1;
                                     b1.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
                                     b1.valutadatum = cT.dokErstelltAm;
@@ -598,7 +601,7 @@ namespace BMDSchnittstelle
                                     b1.extart = "60";
                                     b1.extid = "";
                                     b1.kost = Kostenstelle;
-                                    b1.kobetrag = betrag;
+                                    b1.kobetrag = Netto;
                                     b1.koperiode = cT.dokErstelltAm.ToString("yyyyMM");
                                     b1.koextart = "60";
                                     b1.verbuchstatus = 0;
@@ -614,6 +617,7 @@ namespace BMDSchnittstelle
                                     this.buchungsstapel = buchungsstapel + b1.getDatensatz() + "\r\n";
                                     this.buchungsstapelKurzForm = buchungsstapelKurzForm + b1.getDatensatzKurzForm() + "\r\n";
 
+                                    if (steuerBetrag == cT.UmsatzSteuerHauptbetrag)
                                     foreach (rabattkartenDataTableMapper item in l)
                                     {
                                         tblMitgliedschaft m = mitgliedschaftdefinitions.Where(cf => cf.Description == item.Rabattkartenname).FirstOrDefault();
@@ -634,7 +638,7 @@ namespace BMDSchnittstelle
                                             b2.gkonto = m.ErloeskontoGrundumsatz;
                                             b2.buchdatum = cT.dokErstelltAm;
                                             b2.belegdatum = cT.dokErstelltAm;
-                                            b2.belegnr = cT.GroupForSummaryInt.ToString();
+                                            b2.belegnr = cT.GroupForGutschrift.ToString();
                                             b2.betrag = -1 * itemValueBrutto;
 
                                             b2.steuer = USt;
@@ -737,7 +741,7 @@ namespace BMDSchnittstelle
                                     String Kostenstelle = "110000";
                                     if (cT.ReferenzTeilnehmerTarif.GuidIDFromCourse != null)
                                     {
-                                        tarifbeschreibung = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer + " " + cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.DisplayedKursName + " " + cT.Besteller.DisplayNameFullTitelsReverse;
+                                        tarifbeschreibung = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer + " " + cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.DisplayedKursName + " " + cT.Besteller?.DisplayNameFullTitelsReverse;
                                         tarifbeschreibung = tarifbeschreibung.Umlaute();
                                         tarifbeschreibung = tarifbeschreibung.replaceUnSupportedSigns();
                                         
@@ -745,7 +749,7 @@ namespace BMDSchnittstelle
                                     }
                                     else
                                     {
-                                        String tarifbeschreibung0 = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description + " " + cT.Besteller.DisplayNameFullTitelsReverse;
+                                        String tarifbeschreibung0 = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description + " " + cT.Besteller?.DisplayNameFullTitelsReverse;
                                         Erloeskonto = cT.ReferenzTeilnehmerTarif.RefIDToTarif.ErloeskontoGrundumsatz;
                                         Kostenstelle = cT.ReferenzTeilnehmerTarif.RefIDToTarif.KostenstelleGrundumsatz;
                                         tarifbeschreibung0 = tarifbeschreibung0.Umlaute();
@@ -765,7 +769,7 @@ namespace BMDSchnittstelle
                                         String mapperFehlt0 = "V" + cT.ReferenzTeilnehmerTarif.AutoIDNMTeilnehmerTarife.ToString();
 
                                         Int32 len0 = mapperFehlt0.Length;
-                                        tarifbeschreibung0 = tarifbeschreibung0.Substring(0, 12-len0);
+                                        tarifbeschreibung0 = tarifbeschreibung0.Substring(0, Math.Max(0, Math.Min(tarifbeschreibung0.Length, 12-len0)));
                                     
                                         tarifbeschreibung = tarifbeschreibung0 + mapperFehlt0;
             
@@ -893,7 +897,7 @@ namespace BMDSchnittstelle
                             {
                                 foreach (tblCashTermine ccT in cash)
                                 {
-                                    if (ccT.GroupForGutschrift == cT.GroupForGutschrift)
+                                    if (ccT.GroupForGutschrift == cT.GroupForGutschrift && !cashRech.ContainsKey(ccT.AutoIDCashTermin))
                                     {
                                         cashRech.Add(ccT.AutoIDCashTermin, ccT);
 
@@ -916,7 +920,7 @@ namespace BMDSchnittstelle
                                     String Kostenstelle = "110000";
                                     if (cT.ReferenzTeilnehmerTarif.GuidIDFromCourse != null)
                                     {
-                                        tarifbeschreibung = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer + " " + cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.DisplayedKursName + " " + cT.Besteller.DisplayNameFullTitelsReverse;
+                                        tarifbeschreibung = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer + " " + cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.DisplayedKursName + " " + cT.Besteller?.DisplayNameFullTitelsReverse;
                                         tarifbeschreibung = tarifbeschreibung.Umlaute();
                                         tarifbeschreibung = tarifbeschreibung.replaceUnSupportedSigns();
                                         
@@ -924,7 +928,7 @@ namespace BMDSchnittstelle
                                     }
                                     else
                                     {
-                                        String tarifbeschreibung0 = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description + " " + cT.Besteller.DisplayNameFullTitelsReverse;
+                                        String tarifbeschreibung0 = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description + " " + cT.Besteller?.DisplayNameFullTitelsReverse;
                                         Erloeskonto = cT.ReferenzTeilnehmerTarif.RefIDToTarif.ErloeskontoGrundumsatz;
                                         Kostenstelle = cT.ReferenzTeilnehmerTarif.RefIDToTarif.KostenstelleGrundumsatz;
                                         tarifbeschreibung0 = tarifbeschreibung0.Umlaute();
@@ -944,7 +948,7 @@ namespace BMDSchnittstelle
                                         String mapperFehlt0 = "V" + cT.ReferenzTeilnehmerTarif.AutoIDNMTeilnehmerTarife.ToString();
 
                                         Int32 len0 = mapperFehlt0.Length;
-                                        tarifbeschreibung0 = tarifbeschreibung0.Substring(0, 12-len0 );
+                                        tarifbeschreibung0 = tarifbeschreibung0.Substring(0, Math.Max(0, Math.Min(tarifbeschreibung0.Length, 12-len0)));
                                     
                                         tarifbeschreibung = tarifbeschreibung0 + mapperFehlt0;
             

@@ -52,7 +52,7 @@ namespace BMDSchnittstelle
 			{
 				DateTime beginn = new DateTime(2001, monat, 1);
 				DateTime ende = beginn.AddMonths(1).AddDays(-1);
-				Monate.Rows.Add(beginn.ToString("MMdd"), ende.ToString("MMdd"), CultureInfo.GetCultureInfo("de-AT").DateTimeFormat.GetMonthName(monat), beginn.ToString("dd.MM."), ende.ToString("dd.MM."));
+				Monate.Rows.Add(beginn.ToString("MMdd"), ende.ToString("MMdd"), CultureInfo.GetCultureInfo("de-AT").DateTimeFormat.GetMonthName(monat), beginn.ToString("dd.MM"), ende.ToString("dd.MM"));
 			}
 			foreach (string spalte in new[] { "NettoBetrag", "UST", "USTBetrag", "BruttoBetrag" }) dtUST.Columns.Add(spalte, typeof(decimal));
 		}
@@ -192,7 +192,7 @@ namespace BMDSchnittstelle
 		{
 			if (!zeitraumGewaehlt()) return;
 			getMetaData(cboBuchungsJahre.SelectedItem.ToString(), PropertiesClass.BeginnDesGeschaeftsjahres, cboBuchungsMonat.SelectedItem.ToString());
-			List<tblTeilnehmer> debitoren = new XPCollection<tblDebitorenKreditorenManagement>(XpoDefault.Session).Select(d => d.RefTotblTeilnehmerDeKr).ToList();
+			List<tblTeilnehmer> debitoren = new XPCollection<tblDebitorenKreditorenManagement>(XpoDefault.Session).Where(d => !string.IsNullOrEmpty(d.DebitorenNummer)).Select(d => d.RefTotblTeilnehmerDeKr).ToList();
 			List<string> fehlend = minDate.Select(c => c.Besteller != null && c.Besteller.TNID != 0 ? c.Besteller : c.ReferenzTeilnehmerTarif.RefToTeilnehmer)
 				.Where(p => !debitoren.Contains(p)).Distinct().Select(p => p.DisplayName).ToList();
 			MessageBox.Show(fehlend.Count == 0 ? TLS_KeineDebitorenFehlen : TLS_DebitorenFehlen + "\r\n" + string.Join("\r\n", fehlend));
@@ -254,17 +254,19 @@ namespace BMDSchnittstelle
 			using (TextWriter stream = new StreamWriter(Path.Combine(streamHelper.AssemblyDirectory, "BMD", fileName), false, Encoding.Default))
 				stream.WriteLine(inhalt);
 
-			SaveFileDialog saveFileDialog = new SaveFileDialog();
-			saveFileDialog.Filter = "BMD csv (*.csv)|*.csv";
-			saveFileDialog.FileName = fileName;
-
-			while (saveFileDialog.ShowDialog() == DialogResult.Cancel)
+			using (SaveFileDialog saveFileDialog = new SaveFileDialog())
 			{
-				MessageBox.Show(TLS_KannFunktionnichtabbrechen);
-			}
+				saveFileDialog.Filter = "BMD csv (*.csv)|*.csv";
+				saveFileDialog.FileName = fileName;
 
-			using (TextWriter stream1 = new StreamWriter(saveFileDialog.FileName, false, Encoding.Default))
-				stream1.WriteLine(inhalt);
+				while (saveFileDialog.ShowDialog() == DialogResult.Cancel)
+				{
+					MessageBox.Show(TLS_KannFunktionnichtabbrechen);
+				}
+
+				using (TextWriter stream1 = new StreamWriter(saveFileDialog.FileName, false, Encoding.Default))
+					stream1.WriteLine(inhalt);
+			}
 		}
 	}
 }

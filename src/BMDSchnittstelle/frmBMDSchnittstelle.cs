@@ -32,7 +32,7 @@ namespace BMDSchnittstelle
 					DateTime dateMaxThisYear = DateTime.Parse("31.12." + Convert.ToInt16(year).ToString());
 					termine.Filter = CriteriaOperator.Parse("inBuchhaltungUebertragen = false");
 					unverarbeitetInsgesamt = termine.Count;
-					IEnumerable<tblCashTermine> thisDate = termine.Where(cash => cash.dokErstelltAm > dateMinThisYear && cash.dokErstelltAm < dateMaxThisYear);
+					IEnumerable<tblCashTermine> thisDate = termine.Where(cash => cash.dokErstelltAm >= dateMinThisYear && cash.dokErstelltAm <= dateMaxThisYear);
 					if(veranstalter != null) { thisDate = thisDate.Where(c => c.VeranstalterAdresse == veranstalter); }					
 
 					try
@@ -45,7 +45,7 @@ namespace BMDSchnittstelle
 						dateMin = DateTime.Parse("01.01.1753");
 						dateMax = DateTime.Parse("01.01.1753");
 					}
-					for (DateTime DateSet = dateMin; DateSet < DateTime.Today; DateSet = DateSet.AddYears(1))
+					for (DateTime DateSet = dateMin < dateMinThisYear ? dateMinThisYear : dateMin; DateSet < DateTime.Today; DateSet = DateSet.AddYears(1))
 					{
 						String strGJahr = DateSet.Year.ToString();
 						BuchungsJahre.Add(strGJahr);
@@ -74,7 +74,7 @@ namespace BMDSchnittstelle
 				{
 					termine.Load();
 					DateTime dateMinThisYear = DateTime.Parse(s + Convert.ToInt16(year).ToString());
-					DateTime dateMaxThisYear = DateTime.Parse(e + Convert.ToInt16(year).ToString()).AddYears(1);
+					DateTime dateMaxThisYear = dateMinThisYear.AddYears(1).AddDays(-1);
 					termine.Filter = CriteriaOperator.Parse("inBuchhaltungUebertragen = false");
 					unverarbeitetInsgesamt = termine.Count;
 
@@ -95,7 +95,8 @@ namespace BMDSchnittstelle
 					}
 					else
 					{
-						minDate = termine.Where(cash => cash.Ausfuehrungstermin > dateMinThisYear && cash.Ausfuehrungstermin < dateMaxThisYear);
+						minDate = termine.Where(cash => cash.Ausfuehrungstermin >= dateMinThisYear && cash.Ausfuehrungstermin <= dateMaxThisYear);
+						if (veranstalter != null) { minDate = minDate.Where(c => c.VeranstalterAdresse == veranstalter); }
 						try
 						{
 							dateMin = minDate.Min(x => x.Ausfuehrungstermin);
@@ -142,8 +143,8 @@ namespace BMDSchnittstelle
 				using (XPCollection<tblCashTermine> termine = new XPCollection<tblCashTermine>(uow))
 				{
 					termine.Load();
-					DateTime dateMinThisYear = DateTime.Parse(monthStartString + Convert.ToInt16(year).ToString());
-					DateTime dateMaxThisYear = DateTime.Parse(monthEndString + Convert.ToInt16(year).ToString());
+					DateTime dateMinThisYear = DateTime.Parse(monthStartString + "." + Convert.ToInt16(year).ToString());
+					DateTime dateMaxThisYear = DateTime.Parse(monthEndString + "." + Convert.ToInt16(year).ToString());
 					termine.Filter = CriteriaOperator.Parse("inBuchhaltungUebertragen = false");
 					unverarbeitetInsgesamt = termine.Count;
 					dateMin = DateTime.Parse("01.01.1753");
@@ -167,8 +168,10 @@ namespace BMDSchnittstelle
 					}
 					else
 					{
-						minDate = termine.Where(cash => cash.Ausfuehrungstermin > dateMinThisYear && cash.Ausfuehrungstermin < dateMaxThisYear);
+						minDate = termine.Where(cash => cash.Ausfuehrungstermin >= dateMinThisYear && cash.Ausfuehrungstermin <= dateMaxThisYear);
 
+						if (veranstalter != null) { minDate = minDate.Where(c => c.VeranstalterAdresse == veranstalter); }
+						unverarbeitetInsgesamt = minDate.Count();
 						if (minDate.Any())
 						{
 							dateMin = minDate.Min(x => x.Ausfuehrungstermin);

@@ -34,6 +34,8 @@ namespace K3Daten
         /// </summary>
         public static DataTable addRowdtUmsatzsteuer(DataTable dt, decimal nettoBetrag, decimal ust, bool runden, object zusatz = null)
         {
+            foreach (string spalte in new[] { "USTBetrag", "BruttoBetrag" })
+                if (!dt.Columns.Contains(spalte)) dt.Columns.Add(spalte, typeof(decimal));
             DataRow row = dt.Rows.Cast<DataRow>().FirstOrDefault(r => Convert.ToDecimal(r["UST"]) == ust);
             if (row == null)
             {

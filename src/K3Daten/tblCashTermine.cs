@@ -82,6 +82,7 @@ namespace K3Daten
     public class paymentAmountStatus
     {
         public DateTime dateOfPayment { get; set; }
+        public decimal amountOfPayment { get; set; }
         public bool isTransferedToAccounting { get; set; }
     }
 

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlTypes;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -159,8 +160,8 @@ namespace BMDSchnittstelle
                 head.Datum_bis = okDate;
                 head.Bezeichnung = "RE " + erstelltUm + " " + jahr;
 
-                dateMinThisYear = DateTime.Parse(minDateString + Convert.ToInt16(jahr));
-                dateMaxThisYear = DateTime.Parse(maxDateString + Convert.ToInt16(jahr));
+                dateMinThisYear = DateTime.Parse(minDateString + "." + Convert.ToInt16(jahr));
+                dateMaxThisYear = DateTime.Parse(maxDateString + "." + Convert.ToInt16(jahr));
             }
             else
             {
@@ -190,8 +191,8 @@ namespace BMDSchnittstelle
                     }
                 }
 
-                dateMinThisYear = DateTime.Parse(minDateString + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()));
-                dateMaxThisYear = DateTime.Parse(maxDateString + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()));
+                dateMinThisYear = DateTime.Parse(minDateString + "." + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()));
+                dateMaxThisYear = DateTime.Parse(maxDateString + "." + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()));
             }
 
             buchungsstapel = string.Empty;
@@ -349,7 +350,7 @@ namespace BMDSchnittstelle
                                         newDate = FirstDateOfTheMonth(newDate.AddMonths(1));
                                         DateTime lastDate = newDate.AddDays(-1);
                                         var lastDateStr = lastDate.Year.ToString().Substring(2, 2);
-                                        endInvoiceByCourse = add0IfNeeded(lastDate.Day.ToString()) + add0IfNeeded(lastDate.Month.ToString() + lastDateStr);
+                                        endInvoiceByCourse = add0IfNeeded(lastDate.Day.ToString()) + add0IfNeeded(lastDate.Month.ToString()) + lastDateStr;
                                     }
                                     else
                                     {
@@ -357,7 +358,7 @@ namespace BMDSchnittstelle
                                         newDate = FirstDateOfTheMonth(newDate.AddMonths(1));
                                         DateTime lastDate = newDate.AddDays(-1);
                                         var lastDateStr = lastDate.Year.ToString().Substring(2, 2);
-                                        endInvoiceByTarif = add0IfNeeded(lastDate.Day.ToString()) + add0IfNeeded(lastDate.Month.ToString() + lastDateStr);
+                                        endInvoiceByTarif = add0IfNeeded(lastDate.Day.ToString()) + add0IfNeeded(lastDate.Month.ToString()) + lastDateStr;
                                     }
                                 }
                                 catch { }
@@ -372,9 +373,9 @@ namespace BMDSchnittstelle
                                 {
                                     foreach (paymentAmountStatus pas in paymentStatus.Data)
                                     {
-                                        if (!pas.isTransferedToAccounting && pas.dateOfPayment >= dateMin && pas.dateOfPayment <= dateMax)
+                                        if (!pas.isTransferedToAccounting && pas.dateOfPayment >= dateMinThisYear && pas.dateOfPayment <= dateMaxThisYear)
                                         {
-                                            Buchungsstapel buchungsstapel1 = new Buchungsstapel();
+                                            Buchungsstapel buchungsstapel1 = new Buchungsstapel { satzart = 0, konto = debitor, gkonto = getBankKonto(string.Empty), buchdatum = pas.dateOfPayment, belegdatum = pas.dateOfPayment, valutadatum = pas.dateOfPayment, belegnr = neueBa, betrag = pas.amountOfPayment, buchtyp = 1, buchcode = 2, periode = pas.dateOfPayment.Month, text = text2 };
 
                                             buchungsstapel = buchungsstapel + buchungsstapel1.getDatensatz() + "\r\n";
 
@@ -401,7 +402,9 @@ namespace BMDSchnittstelle
                                 }
                                 else
                                 {
-                                    Buchungsstapel buchungsstapel1 = new Buchungsstapel();
+                                    foreach (DataRow r in Helpers.getdtUmsatzsteuerFromString(cT.UmsatzsteuerDetailBetraege).Rows)
+                                        dtUST = Helpers.addRowdtUmsatzsteuer(dtUST, Convert.ToDecimal(r["NettoBetrag"].ToString().Replace(",", "."), CultureInfo.InvariantCulture), Convert.ToDecimal(r["UST"].ToString().Replace(",", "."), CultureInfo.InvariantCulture), true, null);
+                                    Buchungsstapel buchungsstapel1 = new Buchungsstapel { satzart = 0, konto = debitor, gkonto = getBankKonto(string.Empty), buchdatum = cT.bezahltAm, belegdatum = cT.bezahltAm, valutadatum = cT.bezahltAm, belegnr = neueBa, betrag = dtUST.Rows.Cast<DataRow>().Sum(r => (decimal)r["BruttoBetrag"]), buchtyp = 1, buchcode = 2, periode = cT.bezahltAm.Month, text = text2 };
 
                                     buchungsstapel = buchungsstapel + buchungsstapel1.getDatensatz() + "\r\n";
 
@@ -472,7 +475,7 @@ namespace BMDSchnittstelle
                 }
                 else
                 {
-                    erloesKonto = getFallBackErloesKonto("19");
+                    erloesKonto = getFallBackErloesKonto("20");
                 }
             }
             else
@@ -551,6 +554,7 @@ namespace BMDSchnittstelle
             System.IO.TextWriter stream1 = new StreamWriter(saveFileDialog.FileName, false, System.Text.Encoding.Default);
             stream1.WriteLine(buchungsstapel);
             stream1.Close();
+            saveFileDialog.Dispose();
         }
 
         private void cboBuchungsJahre_SelectedIndexChanged(object sender, EventArgs e)
@@ -646,6 +650,7 @@ namespace BMDSchnittstelle
             System.IO.TextWriter stream1 = new StreamWriter(saveFileDialog.FileName, false, System.Text.Encoding.Default);
             stream1.WriteLine(buchungsstapel);
             stream1.Close();
+            saveFileDialog.Dispose();
         }
 
         private void btnOpenKontenrahmen_Click(object sender, EventArgs e)
