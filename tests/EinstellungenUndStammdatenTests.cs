@@ -25,9 +25,9 @@ namespace BMDSchnittstelle.Tests
             ui.Einstellungen = e => ((PropertiesForBMD)e).BeraterNummer = "4711";
             ui.Bedienen(() =>
             {
-                Assert.False(Feld<bool>("datev"));
+                Assert.False(Feld<bool>("bmdEinstellungenVorhanden"));
                 ui.Klicken("btnLoadProps");
-                Assert.True(Feld<bool>("datev"));
+                Assert.True(Feld<bool>("bmdEinstellungenVorhanden"));
             });
             Assert.Contains("<BeraterNummer>4711</BeraterNummer>", File.ReadAllText(Path.Combine(Oberflaeche.ExeOrdner, "BMD", "PropertiesForBMD.xml")));
             ui.Bedienen(() => Assert.Equal("4711", Feld<PropertiesForBMD>("PropertiesClass").BeraterNummer));
@@ -62,7 +62,7 @@ namespace BMDSchnittstelle.Tests
                 ui.Klicken("btnBuchungsstapelProbe");
                 Assert.Equal(new[] { "1004" }, ui.Datei("EXTF_Buchungsstapel*Probe.csv").Skip(1).Select(z => z.Split(';')[5]));
                 ui.Auswaehlen("cbMandantenAuswahl", string.Empty);
-                Assert.False(Feld<bool>("datev"));
+                Assert.False(Feld<bool>("bmdEinstellungenVorhanden"));
             });
         }
 
@@ -114,7 +114,7 @@ namespace BMDSchnittstelle.Tests
             ui.Bedienen(() =>
             {
                 ui.Zeitraum(Testdaten.Vormonat);
-                ui.Handler("simpleButtonBankProbe_Click");
+                ui.Handler("btnBankundKassenabgleichProbe_Click");
                 string[] z = ui.Datei("EXTF_BankUndKassenabgleich*Probe.csv");
                 string von = Testdaten.Vormonat.ToString("yyyyMMdd");
                 Assert.Matches("^[0-9]+;;RE;;;[0-9]{4}0101;4;" + von + ";" + Testdaten.Vormonat.AddMonths(1).AddDays(-1).ToString("yyyyMMdd") + ";RE [^;]+ " + Testdaten.Vormonat.Year + ";EUR$", z[0]);

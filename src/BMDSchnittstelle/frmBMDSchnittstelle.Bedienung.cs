@@ -25,8 +25,8 @@ namespace BMDSchnittstelle
 		private readonly string TLS_DebitorenFehlen = "Ohne Debitorennummer:";
 
 		private bool noLoad;
-		private bool datev;
-		private bool Kontorahmen;
+		private bool bmdEinstellungenVorhanden;
+		private bool kontenrahmenVorhanden;
 		private bool aktuellerMonat;
 		private int unverarbeitetInsgesamt;
 		private tblTeilnehmer veranstalter;
@@ -86,8 +86,8 @@ namespace BMDSchnittstelle
 			string bmdDatei = frmPropertiesKontenrahmen.einstellungsDatei("PropertiesForBMD", mandant);
 			string kontenDatei = frmPropertiesKontenrahmen.einstellungsDatei("Kontenrahmen", mandant);
 			Directory.CreateDirectory(Path.GetDirectoryName(bmdDatei));
-			datev = File.Exists(bmdDatei);
-			Kontorahmen = File.Exists(kontenDatei);
+			bmdEinstellungenVorhanden = File.Exists(bmdDatei);
+			kontenrahmenVorhanden = File.Exists(kontenDatei);
 			PropertiesClass = frmPropertiesKontenrahmen.ladeEinstellungen<PropertiesForBMD>(bmdDatei);
 			Kontenrahmen = frmPropertiesKontenrahmen.ladeEinstellungen<PropertiesKontenrahmen>(kontenDatei);
 		}
@@ -150,7 +150,7 @@ namespace BMDSchnittstelle
 		/// </summary>
 		private void exportieren(string art, bool kurzForm, bool mitEntwertung, bool laufenderMonat, Action<bool> erzeugen)
 		{
-			if (!datev || !Kontorahmen) { MessageBox.Show(TLS_ErstGrundlagendatenerstellen); return; }
+			if (!bmdEinstellungenVorhanden || !kontenrahmenVorhanden) { MessageBox.Show(TLS_ErstGrundlagendatenerstellen); return; }
 			aktuellerMonat = laufenderMonat;
 			buchungsstapel = null;
 			erzeugen(mitEntwertung);
@@ -164,7 +164,7 @@ namespace BMDSchnittstelle
 
 		private void btnLaufendeDatenProbe_Click(object sender, EventArgs e) => exportieren("EXTF_Buchungsstapel", false, false, true, createBuchungsstapel);
 
-		private void simpleButton3_Click(object sender, EventArgs e) => exportieren("EXTF_Buchungsstapel", false, false, true, createBuchungsstapel);
+		private void btnAktuellenMonatexportieren_Click(object sender, EventArgs e) => exportieren("EXTF_Buchungsstapel", false, false, true, createBuchungsstapel);
 
 		private void btnBuchungsstapelKurzform_Click(object sender, EventArgs e) => exportieren("EXTF_BuchungsstapelKurzform", true, true, false, createBuchungsstapel);
 
@@ -172,18 +172,18 @@ namespace BMDSchnittstelle
 
 		private void btnLaufendeDatenProbeKurzform_Click(object sender, EventArgs e) => exportieren("EXTF_BuchungsstapelKurzform", true, false, true, createBuchungsstapel);
 
-		private void simpleButton4_Click(object sender, EventArgs e) => exportieren("EXTF_BankUndKassenabgleich", false, true, false, createBuchungsstapelKonto);
+		private void btnBankUndKassenabgleich_Click(object sender, EventArgs e) => exportieren("EXTF_BankUndKassenabgleich", false, true, false, createBuchungsstapelKonto);
 
-		private void simpleButtonBankProbe_Click(object sender, EventArgs e) => exportieren("EXTF_BankUndKassenabgleich", false, false, false, createBuchungsstapelKonto);
+		private void btnBankundKassenabgleichProbe_Click(object sender, EventArgs e) => exportieren("EXTF_BankUndKassenabgleich", false, false, false, createBuchungsstapelKonto);
 
-		private void simpleButton5_Click(object sender, EventArgs e)
+		private void btnBuchungsstapelKurzformErzeugen_Click(object sender, EventArgs e)
 		{
-			if (!datev || !Kontorahmen) { MessageBox.Show(TLS_ErstGrundlagendatenerstellen); return; }
+			if (!bmdEinstellungenVorhanden || !kontenrahmenVorhanden) { MessageBox.Show(TLS_ErstGrundlagendatenerstellen); return; }
 			if (!zeitraumGewaehlt()) return;
 			aktuellerMonat = false;
 			getMetaData(cboBuchungsJahre.SelectedItem.ToString(), PropertiesClass.BeginnDesGeschaeftsjahres, cboBuchungsMonat.SelectedItem.ToString());
 			BuchungsstapelKurzForm = null;
-			createBuchungsstapel(true, minDate.ToList());
+			createBuchungsstapel(true, gewaehlteTermine.ToList());
 			if (BuchungsstapelKurzForm != null) speichern("EXTF_BuchungsstapelKurzform", string.Empty, BuchungsstapelKurzForm);
 			MessageBox.Show(TLS_Verarbeitungbeendet);
 		}
@@ -193,7 +193,7 @@ namespace BMDSchnittstelle
 			if (!zeitraumGewaehlt()) return;
 			getMetaData(cboBuchungsJahre.SelectedItem.ToString(), PropertiesClass.BeginnDesGeschaeftsjahres, cboBuchungsMonat.SelectedItem.ToString());
 			List<tblTeilnehmer> debitoren = new XPCollection<tblDebitorenKreditorenManagement>(XpoDefault.Session).Where(d => !string.IsNullOrEmpty(d.DebitorenNummer)).Select(d => d.RefTotblTeilnehmerDeKr).ToList();
-			List<string> fehlend = minDate.Select(c => c.Besteller != null && c.Besteller.TNID != 0 ? c.Besteller : c.ReferenzTeilnehmerTarif.RefToTeilnehmer)
+			List<string> fehlend = gewaehlteTermine.Select(c => c.Besteller != null && c.Besteller.TNID != 0 ? c.Besteller : c.ReferenzTeilnehmerTarif.RefToTeilnehmer)
 				.Where(p => !debitoren.Contains(p)).Distinct().Select(p => p.DisplayName).ToList();
 			MessageBox.Show(fehlend.Count == 0 ? TLS_KeineDebitorenFehlen : TLS_DebitorenFehlen + "\r\n" + string.Join("\r\n", fehlend));
 		}

@@ -127,12 +127,12 @@ namespace BMDSchnittstelle
                     
                     
                     if (veranstalter != null) 
-                        minDate = allCash.Where(c1 => c1.VeranstalterAdresseID == veranstalter.TNID);
+                        gewaehlteTermine = allCash.Where(c1 => c1.VeranstalterAdresseID == veranstalter.TNID);
                         
                     else 
-                        minDate = allCash;
+                        gewaehlteTermine = allCash;
 
-                    foreach (tblCashTermine cT in minDate)
+                    foreach (tblCashTermine cT in gewaehlteTermine)
                     {
                         if (!cT.inBuchhaltungUebertragen && cT.processedSpecialESR && cT.docID > 1 )
                         {
@@ -707,14 +707,14 @@ namespace BMDSchnittstelle
                 using (XPCollection<tblCashTermine> cash = new XPCollection<tblCashTermine>(unitOfWork))
                 {
 
-                    if (veranstalter == null) minDate = cash.Where(cash1 => cash1.entwertet && !cash1.inBuchhaltungUebertragen);
-                    else  minDate = cash.Where(cash1 => cash1.entwertet && !cash1.inBuchhaltungUebertragen && cash1.VeranstalterAdresse == veranstalter);
+                    if (veranstalter == null) gewaehlteTermine = cash.Where(cash1 => cash1.entwertet && !cash1.inBuchhaltungUebertragen);
+                    else  gewaehlteTermine = cash.Where(cash1 => cash1.entwertet && !cash1.inBuchhaltungUebertragen && cash1.VeranstalterAdresse == veranstalter);
 
-                    if (veranstalter != null) minDate = minDate.Where(c1 => c1.VeranstalterAdresse == veranstalter);
+                    if (veranstalter != null) gewaehlteTermine = gewaehlteTermine.Where(c1 => c1.VeranstalterAdresse == veranstalter);
 
-                    if (Kontenrahmen.AusschlussVonDatensätzenOhneDokument) minDate = minDate.Where(c1 => c1.docID > 0);
+                    if (Kontenrahmen.AusschlussVonDatensätzenOhneDokument) gewaehlteTermine = gewaehlteTermine.Where(c1 => c1.docID > 0);
 
-                    foreach (tblCashTermine cT in minDate)
+                    foreach (tblCashTermine cT in gewaehlteTermine)
                     {
                         if (!cT.inBuchhaltungUebertragen)
                         {

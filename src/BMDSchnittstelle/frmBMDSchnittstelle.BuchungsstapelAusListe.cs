@@ -142,11 +142,11 @@ namespace BMDSchnittstelle
 
 
                     if (veranstalter != null)
-                        minDate = thisPeriodListe.Where(c1 => c1.VeranstalterAdresseID == veranstalter.TNID);
+                        gewaehlteTermine = thisPeriodListe.Where(c1 => c1.VeranstalterAdresseID == veranstalter.TNID);
                     else
-                        minDate = thisPeriodListe;
+                        gewaehlteTermine = thisPeriodListe;
 
-                    foreach (tblCashTermine cT in minDate)
+                    foreach (tblCashTermine cT in gewaehlteTermine)
                     {
                         if (!cT.inBuchhaltungUebertragen)
                         {

@@ -267,12 +267,12 @@ namespace BMDSchnittstelle
 
                 using (var result = new XPCollection<tblCashTermine>(uow))
                 {
-                    if (veranstalter == null) minDate = result.Where(c => ((c.bezahltAm >= dateMinThisYear & c.bezahltAm <= dateMaxThisYear) || c.getPaymentAmountStatusList(c.paymentAmountStatus).Data.Count > 0) && c.Mahnstufe == 0);
-                    else minDate = result.Where(c => ((c.bezahltAm >= dateMinThisYear & c.bezahltAm <= dateMaxThisYear) || c.getPaymentAmountStatusList(c.paymentAmountStatus).Data.Count > 0) && c.Mahnstufe == 0 && c.VeranstalterAdresse == veranstalter);
+                    if (veranstalter == null) gewaehlteTermine = result.Where(c => ((c.bezahltAm >= dateMinThisYear & c.bezahltAm <= dateMaxThisYear) || c.getPaymentAmountStatusList(c.paymentAmountStatus).Data.Count > 0) && c.Mahnstufe == 0);
+                    else gewaehlteTermine = result.Where(c => ((c.bezahltAm >= dateMinThisYear & c.bezahltAm <= dateMaxThisYear) || c.getPaymentAmountStatusList(c.paymentAmountStatus).Data.Count > 0) && c.Mahnstufe == 0 && c.VeranstalterAdresse == veranstalter);
 
-                    if (veranstalter != null) minDate = minDate.Where(c1 => c1.VeranstalterAdresseID == veranstalter.TNID);
+                    if (veranstalter != null) gewaehlteTermine = gewaehlteTermine.Where(c1 => c1.VeranstalterAdresseID == veranstalter.TNID);
 
-                    foreach (tblCashTermine cT in minDate)
+                    foreach (tblCashTermine cT in gewaehlteTermine)
                     {
                         dtUST.Rows.Clear();
 
@@ -528,9 +528,9 @@ namespace BMDSchnittstelle
             return ret;
         }
 
-        private System.Collections.Generic.IEnumerable<K3Daten.tblCashTermine> minDate;
+        private System.Collections.Generic.IEnumerable<K3Daten.tblCashTermine> gewaehlteTermine;
 
-        private void simpleButton2_Click(object sender, EventArgs e)
+        private void btnBuchungsstapelSpeichern_Click(object sender, EventArgs e)
         {
 
             var erstelltUm = DateTime.Today.ToShortDateString();
@@ -616,7 +616,7 @@ namespace BMDSchnittstelle
 
         private void btnBuchungsstapelProbe_Click(object sender, EventArgs e)
         {
-            if (!datev | !Kontorahmen)
+            if (!bmdEinstellungenVorhanden | !kontenrahmenVorhanden)
                 MessageBox.Show(TLS_ErstGrundlagendatenerstellen);
             else
             {

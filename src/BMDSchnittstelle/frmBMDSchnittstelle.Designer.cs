@@ -128,7 +128,7 @@ this.btnBuchungsstapelKurzformErzeugen.Size = new System.Drawing.Size(779, 22);
 this.btnBuchungsstapelKurzformErzeugen.StyleController = this.layoutControl1;
 this.btnBuchungsstapelKurzformErzeugen.TabIndex = 22;
 this.btnBuchungsstapelKurzformErzeugen.Text = "Buchungsstapel Kurzform erzeugen";
-this.btnBuchungsstapelKurzformErzeugen.Click += new System.EventHandler(this.simpleButton5_Click);
+this.btnBuchungsstapelKurzformErzeugen.Click += new System.EventHandler(this.btnBuchungsstapelKurzformErzeugen_Click);
 // 
 // btnLaufendeDatenProbeKurzform
 // 
@@ -210,7 +210,7 @@ this.btnBankUndKassenabgleich.Size = new System.Drawing.Size(412, 22);
 this.btnBankUndKassenabgleich.StyleController = this.layoutControl1;
 this.btnBankUndKassenabgleich.TabIndex = 13;
 this.btnBankUndKassenabgleich.Text = "Bank und Kassenabgleich";
-this.btnBankUndKassenabgleich.Click += new System.EventHandler(this.simpleButton4_Click);
+this.btnBankUndKassenabgleich.Click += new System.EventHandler(this.btnBankUndKassenabgleich_Click);
 // 
 // btnBankundKassenabgleichProbe
 // 
@@ -221,7 +221,7 @@ this.btnBankundKassenabgleichProbe.Size = new System.Drawing.Size(412, 22);
 this.btnBankundKassenabgleichProbe.StyleController = this.layoutControl1;
 this.btnBankundKassenabgleichProbe.TabIndex = 14;
 this.btnBankundKassenabgleichProbe.Text = "Bank und Kassenabgleich Probe";
-this.btnBankundKassenabgleichProbe.Click += new System.EventHandler(this.simpleButtonBankProbe_Click);
+this.btnBankundKassenabgleichProbe.Click += new System.EventHandler(this.btnBankundKassenabgleichProbe_Click);
 // 
 // btnOpenKontenrahmen
 // 
@@ -527,7 +527,7 @@ this.btnBuchungsstapelSpeichern.Size = new System.Drawing.Size(194, 23);
 this.btnBuchungsstapelSpeichern.TabIndex = 5;
 this.btnBuchungsstapelSpeichern.Text = "Buchungsstapel Speichern";
 this.btnBuchungsstapelSpeichern.Visible = false;
-this.btnBuchungsstapelSpeichern.Click += new System.EventHandler(this.simpleButton2_Click);
+this.btnBuchungsstapelSpeichern.Click += new System.EventHandler(this.btnBuchungsstapelSpeichern_Click);
 // 
 // labelControl1
 // 
@@ -573,7 +573,7 @@ superToolTip1.Items.Add(toolTipItem1);
 this.btnAktuellenMonatexportieren.SuperTip = superToolTip1;
 this.btnAktuellenMonatexportieren.TabIndex = 12;
 this.btnAktuellenMonatexportieren.Text = "aktuellen Monat exportieren";
-this.btnAktuellenMonatexportieren.Click += new System.EventHandler(this.simpleButton3_Click);
+this.btnAktuellenMonatexportieren.Click += new System.EventHandler(this.btnAktuellenMonatexportieren_Click);
 // 
 // frmBMDSchnittstelle
 // 

@@ -80,12 +80,12 @@ namespace BMDSchnittstelle
 
 					if (PropertiesClass.SchnittstellenDatumsEintrag == PropertiesForBMD.rechnungsdatumModus.nutzeDatumDokumentenErstellung)
 					{
-						minDate = termine.Where(cash => cash.dokErstelltAm >= dateMinThisYear && cash.dokErstelltAm <= dateMaxThisYear);
-						if (veranstalter != null) { minDate = minDate.Where(c => c.VeranstalterAdresse == veranstalter); }						
+						gewaehlteTermine = termine.Where(cash => cash.dokErstelltAm >= dateMinThisYear && cash.dokErstelltAm <= dateMaxThisYear);
+						if (veranstalter != null) { gewaehlteTermine = gewaehlteTermine.Where(c => c.VeranstalterAdresse == veranstalter); }						
 						try
 						{
-							dateMin = minDate.Min(x => x.dokErstelltAm);
-							dateMax = minDate.Max(x => x.dokErstelltAm);
+							dateMin = gewaehlteTermine.Min(x => x.dokErstelltAm);
+							dateMax = gewaehlteTermine.Max(x => x.dokErstelltAm);
 						}
 						catch
 						{
@@ -95,12 +95,12 @@ namespace BMDSchnittstelle
 					}
 					else
 					{
-						minDate = termine.Where(cash => cash.Ausfuehrungstermin >= dateMinThisYear && cash.Ausfuehrungstermin <= dateMaxThisYear);
-						if (veranstalter != null) { minDate = minDate.Where(c => c.VeranstalterAdresse == veranstalter); }
+						gewaehlteTermine = termine.Where(cash => cash.Ausfuehrungstermin >= dateMinThisYear && cash.Ausfuehrungstermin <= dateMaxThisYear);
+						if (veranstalter != null) { gewaehlteTermine = gewaehlteTermine.Where(c => c.VeranstalterAdresse == veranstalter); }
 						try
 						{
-							dateMin = minDate.Min(x => x.Ausfuehrungstermin);
-							dateMax = minDate.Max(x => x.Ausfuehrungstermin);
+							dateMin = gewaehlteTermine.Min(x => x.Ausfuehrungstermin);
+							dateMax = gewaehlteTermine.Max(x => x.Ausfuehrungstermin);
 						}
 						catch
 						{
@@ -151,14 +151,14 @@ namespace BMDSchnittstelle
 					dateMax = DateTime.Parse("01.01.1753");
 					if (PropertiesClass.SchnittstellenDatumsEintrag == PropertiesForBMD.rechnungsdatumModus.nutzeDatumDokumentenErstellung)
 					{
-						minDate = termine.Where(cash => cash.dokErstelltAm >= dateMinThisYear && cash.dokErstelltAm <= dateMaxThisYear);
-						if (veranstalter != null) { minDate = minDate.Where(c => c.VeranstalterAdresse == veranstalter); }
-						unverarbeitetInsgesamt = minDate.Count();
+						gewaehlteTermine = termine.Where(cash => cash.dokErstelltAm >= dateMinThisYear && cash.dokErstelltAm <= dateMaxThisYear);
+						if (veranstalter != null) { gewaehlteTermine = gewaehlteTermine.Where(c => c.VeranstalterAdresse == veranstalter); }
+						unverarbeitetInsgesamt = gewaehlteTermine.Count();
 
 						try
 						{
-							dateMin = minDate.Min(x => x.dokErstelltAm);
-							dateMax = minDate.Max(x => x.dokErstelltAm);
+							dateMin = gewaehlteTermine.Min(x => x.dokErstelltAm);
+							dateMax = gewaehlteTermine.Max(x => x.dokErstelltAm);
 						}
 						catch
 						{
@@ -168,14 +168,14 @@ namespace BMDSchnittstelle
 					}
 					else
 					{
-						minDate = termine.Where(cash => cash.Ausfuehrungstermin >= dateMinThisYear && cash.Ausfuehrungstermin <= dateMaxThisYear);
+						gewaehlteTermine = termine.Where(cash => cash.Ausfuehrungstermin >= dateMinThisYear && cash.Ausfuehrungstermin <= dateMaxThisYear);
 
-						if (veranstalter != null) { minDate = minDate.Where(c => c.VeranstalterAdresse == veranstalter); }
-						unverarbeitetInsgesamt = minDate.Count();
-						if (minDate.Any())
+						if (veranstalter != null) { gewaehlteTermine = gewaehlteTermine.Where(c => c.VeranstalterAdresse == veranstalter); }
+						unverarbeitetInsgesamt = gewaehlteTermine.Count();
+						if (gewaehlteTermine.Any())
 						{
-							dateMin = minDate.Min(x => x.Ausfuehrungstermin);
-							dateMax = minDate.Max(x => x.Ausfuehrungstermin);
+							dateMin = gewaehlteTermine.Min(x => x.Ausfuehrungstermin);
+							dateMax = gewaehlteTermine.Max(x => x.Ausfuehrungstermin);
 						}
 					}
 					labelControl1.Text = "<b>erster Tag: </b> " + dateMinThisYear.ToShortDateString() + "</br></br><b>letzter Tag: </b>" + dateMaxThisYear.ToShortDateString() + "</br></br><b>unverarbeitete Buchungen: </b>" + unverarbeitetInsgesamt.ToString();
@@ -186,7 +186,7 @@ namespace BMDSchnittstelle
 
 		private void Create_Buchungsstapel(object sender, EventArgs e)
 		{
-			if (!datev || !Kontorahmen)
+			if (!bmdEinstellungenVorhanden || !kontenrahmenVorhanden)
 			{
 				MessageBox.Show(TLS_ErstGrundlagendatenerstellen);
 			}
@@ -194,7 +194,7 @@ namespace BMDSchnittstelle
 			{
 				aktuellerMonat = false;
 				createBuchungsstapel(true);
-				simpleButton2_Click(this, EventArgs.Empty);
+				btnBuchungsstapelSpeichern_Click(this, EventArgs.Empty);
 				MessageBox.Show(TLS_Verarbeitungbeendet);
 			}
 		}
