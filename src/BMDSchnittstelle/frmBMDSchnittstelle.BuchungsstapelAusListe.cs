@@ -93,10 +93,10 @@ namespace BMDSchnittstelle
                 date1 = DateTime.Parse(s + "." + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()).ToString());
                 date2 = DateTime.Parse(e + "." + Convert.ToInt16(cboBuchungsJahre.SelectedItem.ToString()).ToString());
             }
-            #endregion datum ok
+            #endregion
 
-            XPQuery<tblMitgliedschaft> querty = new XPQuery<tblMitgliedschaft>(DevExpress.Xpo.XpoDefault.Session);
-            List<tblMitgliedschaft> tblMitgliedschaftCollection = querty.Where(c => c.RabattkarteGet == true || (int)c.tarifDefinition == 2).ToList();
+            XPQuery<tblMitgliedschaft> query = new XPQuery<tblMitgliedschaft>(DevExpress.Xpo.XpoDefault.Session);
+            List<tblMitgliedschaft> tblMitgliedschaftCollection = query.Where(c => c.RabattkarteGet == true || (int)c.tarifDefinition == 2).ToList();
 
             buchungsstapel = string.Empty;
             BuchungsstapelKurzForm = string.Empty;
@@ -136,15 +136,10 @@ namespace BMDSchnittstelle
                         }
                     }
 
-                    var processerList = ListToProcess;
-
-                    List<tblCashTermine> thisPeriodListe = ListToProcess;
-
-
                     if (veranstalter != null)
-                        gewaehlteTermine = thisPeriodListe.Where(c1 => c1.VeranstalterAdresseID == veranstalter.TNID);
+                        gewaehlteTermine = ListToProcess.Where(c1 => c1.VeranstalterAdresseID == veranstalter.TNID);
                     else
-                        gewaehlteTermine = thisPeriodListe;
+                        gewaehlteTermine = ListToProcess;
 
                     foreach (tblCashTermine cT in gewaehlteTermine)
                     {
@@ -155,7 +150,7 @@ namespace BMDSchnittstelle
                             if (!processedCashTerminsDictionary.ContainsKey(cT.AutoIDCashTermin) && cT.GroupForSummaryInt > 0)
                             {
                                
-                                foreach (tblCashTermine c in processerList)
+                                foreach (tblCashTermine c in ListToProcess)
                                 {
                                     if (c.GroupForSummaryInt == cT.GroupForSummaryInt && !c.entwertet && !processedCashTerminsDictionary.ContainsKey(c.AutoIDCashTermin) && c.Mahnstufe == 0)
                                     {
@@ -169,8 +164,8 @@ namespace BMDSchnittstelle
                                             dr["NettoBetrag"] = dr["NettoBetrag"].ToString().Replace(",", ".");
                                             decimal nettoBetrag = Convert.ToDecimal(dr["NettoBetrag"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
-                                            string frmdekemohn = dr["UST"].ToString().Replace(",", ".");
-                                            decimal ust = Convert.ToDecimal(frmdekemohn, System.Globalization.CultureInfo.InvariantCulture);
+                                            string ustText = dr["UST"].ToString().Replace(",", ".");
+                                            decimal ust = Convert.ToDecimal(ustText, System.Globalization.CultureInfo.InvariantCulture);
 
                                             dtUST = K3Daten.Helpers.addRowdtUmsatzsteuer(dtUST, nettoBetrag, ust, true, null);
                                         }
@@ -179,17 +174,17 @@ namespace BMDSchnittstelle
 
                                 string repDok = "RE" + cT.GroupForSummaryInt.ToString();
                                 string claimingText = string.Empty;
-                                string invoiceReceiceLookUpKey = string.Empty;
+                                string invoiceReceiverLookUpKey = string.Empty;
                                 tblKursTimelineMainEntry kursTarif = null;
                                 string gKontoFallBack = Kontenrahmen.ErloesKonto20;
                                 string kostenstelleFallback = "110000";
-                                string kurseskurseCostCentreNumber = string.Empty;
+                                string kursCostCentreNumber = string.Empty;
 
                                 if (cT.ReferenzTeilnehmerTarif.GuidIDFromCourse != null)
                                 {
                                     string preCT = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer;
 
-                                    kurseskurseCostCentreNumber = preCT.Replace(" ", "");
+                                    kursCostCentreNumber = preCT.Replace(" ", "");
 
                                     preCT += " " + cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.DisplayedKursName;
                                     preCT += " " + cT.Besteller?.DisplayNameFullTitelsReverse;
@@ -239,11 +234,11 @@ namespace BMDSchnittstelle
                                 try
                                 {
                                     XPQuery<tblKursTimeline> xpQ = new XPQuery<tblKursTimeline>(uow);
-                                    IQueryable<tblKursTimeline> zcZuburstTest2 = xpQ.Where(c2 => c2.GuidKursID == cT.ReferenzTeilnehmerTarif.GuidIDFromCourse);
+                                    IQueryable<tblKursTimeline> kursTermine = xpQ.Where(c2 => c2.GuidKursID == cT.ReferenzTeilnehmerTarif.GuidIDFromCourse);
 
-                                    if (zcZuburstTest2.Count() > 0)
+                                    if (kursTermine.Count() > 0)
                                     {
-                                        DateTime dE = Convert.ToDateTime(zcZuburstTest2.Max(x => x.EndTime));
+                                        DateTime dE = kursTermine.Max(x => x.EndTime);
                                         DateTime tE = dE.AddMonths(1).FirstDateOfTheMonth();
                                         DateTime tE1;
                                         tE1 = tE.AddDays(-1);
@@ -273,31 +268,29 @@ namespace BMDSchnittstelle
 
 
 
-                                string invoceMatchCode = string.Empty;
+                                string invoiceMatchCode = string.Empty;
                                 if (claimingText == null)
                                     claimingText = string.Empty;
 
-                                DateTime dtdatetime = cT.dokErstelltAm;
-                                string tagI = dtdatetime.Day.ToString();
+                                string tagI = cT.dokErstelltAm.Day.ToString();
                                 if (tagI.Length == 1)
                                     tagI = "0" + tagI;
-                                DateTime dttm = cT.dokErstelltAm;
-                                string monatI = dttm.Month.ToString();
+                                string monatI = cT.dokErstelltAm.Month.ToString();
                                 if (monatI.Length == 1)
                                     monatI = "0" + monatI;
-                                invoceMatchCode = tagI + monatI;
+                                invoiceMatchCode = tagI + monatI;
 
                                 tblDebitorenKreditorenManagement debiKred = null;
                                 int tnIDforDeK = 0;
 
                                 if (cT.Besteller != null && cT.Besteller.TNID != 0)
                                 {
-                                    invoiceReceiceLookUpKey = cT.Besteller.DisplayName;
+                                    invoiceReceiverLookUpKey = cT.Besteller.DisplayName;
                                     tnIDforDeK = cT.Besteller.TNID;
                                 }
                                 else
                                 {
-                                    invoiceReceiceLookUpKey = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.DisplayName;
+                                    invoiceReceiverLookUpKey = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.DisplayName;
                                     tnIDforDeK = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID;
                                 }
 
@@ -307,10 +300,10 @@ namespace BMDSchnittstelle
                                 debiKredKonto = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
 
 
-                                string debiKredKontoCopy = string.Empty;
-                                debiKredKontoCopy = getDebitorenKonto(dbLookUp.getTeilnehmerByID(cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID));
+                                string debiKredKontoTeilnehmer = string.Empty;
+                                debiKredKontoTeilnehmer = getDebitorenKonto(dbLookUp.getTeilnehmerByID(cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID));
 
-                                invoiceReceiceLookUpKey = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.DisplayName;
+                                invoiceReceiverLookUpKey = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.DisplayName;
 
                                 string debitorenKonto = string.Empty;
 
@@ -328,9 +321,9 @@ namespace BMDSchnittstelle
                                     debitorenKonto = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
                                 }
 
-                                DataTable dtdt555 = Helpers.getDataTableFromString(cT.RabattkartenSpeicher);
-                                List<rabattkartenDataTableMapper> RabattDatatablreMapper = cT.rabattCardClassFromDataTable;
-                                decimal totalRabatt = RabattDatatablreMapper.Sum(x => x.Value);
+                                DataTable rabattCardTable = Helpers.getDataTableFromString(cT.RabattkartenSpeicher);
+                                List<rabattkartenDataTableMapper> rabattkarten = cT.rabattCardClassFromDataTable;
+                                decimal totalRabatt = rabattkarten.Sum(x => x.Value);
 
                                 foreach (DataRow r in dtUST.Rows)
                                 {
@@ -349,7 +342,7 @@ namespace BMDSchnittstelle
 
                                     rr.UserKuerzel = currentUserKuerzel;
                                     rr.satzart = 0;
-                                    rr.konto = debiKredKontoCopy;
+                                    rr.konto = debiKredKontoTeilnehmer;
                                     rr.KontoPerson = debiKredKonto;
                                     rr.gkonto = gKontoFallBack;
                                     rr.buchdatum = cT.dokErstelltAm;
@@ -362,7 +355,7 @@ namespace BMDSchnittstelle
                                     rr.buchsymbol = detectBuchungsCode(cT);
                                     rr.prozent = tprozent;
                                     rr.steuercode = 1;
-                                    rr.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
+                                    rr.periode = cT.dokErstelltAm.Month;
                                     rr.valutadatum = cT.dokErstelltAm;
                                     rr.leistungszeitraum = cT.ReferenzTeilnehmerTarif.FromDate;
                                     rr.zziel = 14;
@@ -388,7 +381,7 @@ namespace BMDSchnittstelle
                                     rr.dokument = repDokPath;
                                     rr.NameDesTeilnehmers = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.DisplayNameFullTitelsReverse;
                                     rr.BMDKennzahl = PropertiesClass.KennzahlBMDFuerKurzFormImport;
-                                    rr.KurzformIDNummer = kurseskurseCostCentreNumber;
+                                    rr.KurzformIDNummer = kursCostCentreNumber;
                                     rr.MengeAlternativ = 1m;
 
                                     buchungsstapel += rr.getDatensatz() + "\r\n";
@@ -398,7 +391,7 @@ namespace BMDSchnittstelle
                                     #region rabattkarten
                                     
                                         if (tprozent == cT.UmsatzSteuerHauptbetrag)
-                                        foreach (rabattkartenDataTableMapper item in RabattDatatablreMapper)
+                                        foreach (rabattkartenDataTableMapper item in rabattkarten)
                                         {
                                             tblMitgliedschaft mitgliedschaftModel = tblMitgliedschaftCollection.Where(cf => cf.Description == item.Rabattkartenname).FirstOrDefault();
                                             if (mitgliedschaftModel != null)
@@ -413,7 +406,7 @@ namespace BMDSchnittstelle
                                                 rcopy.UserKuerzel = currentUserKuerzel;
                                                 rcopy.satzart = 0;
                                                 rcopy.konto = debiKredKonto;
-                                                rcopy.KontoPerson = debiKredKontoCopy;
+                                                rcopy.KontoPerson = debiKredKontoTeilnehmer;
                                                 rcopy.gkonto = mitgliedschaftModel.ErloeskontoGrundumsatz;
                                                 rcopy.buchdatum = cT.dokErstelltAm;
                                                 rcopy.belegdatum = cT.dokErstelltAm;
@@ -425,7 +418,7 @@ namespace BMDSchnittstelle
                                                 rcopy.buchsymbol = detectBuchungsCode(cT);
                                                 rcopy.prozent = cT.UmsatzSteuerHauptbetrag;
                                                 rcopy.steuercode = 1;
-                                                rcopy.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
+                                                rcopy.periode = cT.dokErstelltAm.Month;
                                                 rcopy.valutadatum = cT.dokErstelltAm;
                                                 rcopy.leistungszeitraum = cT.ReferenzTeilnehmerTarif.FromDate;
                                                 rcopy.zziel = 14;
@@ -496,7 +489,7 @@ namespace BMDSchnittstelle
                             if (!processedCashTerminsDictionary.ContainsKey(cT.AutoIDCashTermin) && cT.GroupForGutschrift > 0)
                             {
                                 dtUST.Rows.Clear();
-                                foreach (tblCashTermine c in processerList)
+                                foreach (tblCashTermine c in ListToProcess)
                                 {
                                     if (c.GroupForGutschrift == cT.GroupForGutschrift && !processedCashTerminsDictionary.ContainsKey(c.AutoIDCashTermin))
                                     {
@@ -509,8 +502,8 @@ namespace BMDSchnittstelle
                                             dr["NettoBetrag"] = dr["NettoBetrag"].ToString().Replace(",", ".");
                                             decimal nettoBetrag = Convert.ToDecimal(dr["NettoBetrag"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
-                                            string frmdekemohn = dr["UST"].ToString().Replace(",", ".");
-                                            decimal ust = Convert.ToDecimal(frmdekemohn, System.Globalization.CultureInfo.InvariantCulture);
+                                            string ustText = dr["UST"].ToString().Replace(",", ".");
+                                            decimal ust = Convert.ToDecimal(ustText, System.Globalization.CultureInfo.InvariantCulture);
 
                                             dtUST = Helpers.addRowdtUmsatzsteuer(dtUST, nettoBetrag, ust, true, null);
                                         }
@@ -518,7 +511,7 @@ namespace BMDSchnittstelle
                                 }
                                 string repDok = "GU" + cT.GroupForGutschrift.ToString();
                                 string claimingText = string.Empty;
-                                string invoiceReceiceLookUpKey = string.Empty;
+                                string invoiceReceiverLookUpKey = string.Empty;
 
                                 tblKursTimelineMainEntry kursTarif = null;
                                 string gKontoFallBack = Kontenrahmen.ErloesKonto20;
@@ -568,72 +561,70 @@ namespace BMDSchnittstelle
                                         claimingText = claimingText + " KNR: " + kursTarif.Kursnummer;
                                 }
 
-                                string dateOnEndOfTimeLine = string.Empty;
+                                string invoiceMatchCode = string.Empty;
 
                                 if (claimingText == null)
                                     claimingText = string.Empty;
 
-                                dateOnEndOfTimeLine = string.Empty;
+                                invoiceMatchCode = string.Empty;
 
-                                DateTime dtdatetime = cT.dokErstelltAm;
-                                string tagI = dtdatetime.Day.ToString();
+                                string tagI = cT.dokErstelltAm.Day.ToString();
                                 if (tagI.Length == 1)
                                     tagI = "0" + tagI;
-                                DateTime dttm = cT.dokErstelltAm;
-                                string monatI = dttm.Month.ToString();
+                                string monatI = cT.dokErstelltAm.Month.ToString();
                                 if (monatI.Length == 1)
                                     monatI = "0" + monatI;
-                                dateOnEndOfTimeLine = tagI + monatI;
+                                invoiceMatchCode = tagI + monatI;
 
                                 tblDebitorenKreditorenManagement debiKred = null;
                                 int tnIDforDeK = 0;
 
                                 if (cT.Besteller != null && cT.Besteller.TNID != 0)
                                 {
-                                    invoiceReceiceLookUpKey = cT.Besteller.DisplayName;
+                                    invoiceReceiverLookUpKey = cT.Besteller.DisplayName;
                                     tnIDforDeK = cT.Besteller.TNID;
                                 }
                                 else
                                 {
-                                    invoiceReceiceLookUpKey = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.DisplayName;
+                                    invoiceReceiverLookUpKey = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.DisplayName;
                                     tnIDforDeK = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID;
                                 }
 
 
                                 string debiKredKonto = string.Empty;
-                                string debiKredKontoCopy = string.Empty;
+                                string debiKredKontoTeilnehmer = string.Empty;
                                 if (cT.Besteller == null || cT.Besteller.TNID == cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID)
                                 {
                                     tnIDforDeK = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID;
 
                                     debiKredKonto = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
-                                    debiKredKontoCopy = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
+                                    debiKredKontoTeilnehmer = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
                                 }
                                 else
                                 {
                                     tnIDforDeK = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID;
                                     int BestellerId = cT.Besteller.TNID;
                                     debiKredKonto = getDebitorenKonto(dbLookUp.getTeilnehmerByID(BestellerId));
-                                    debiKredKontoCopy = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
+                                    debiKredKontoTeilnehmer = getDebitorenKonto(dbLookUp.getTeilnehmerByID(tnIDforDeK));
                                 }
 
-                                string tagesDatumGutschriftformat = string.Empty;
+                                string dateOflastDayOfCourse = string.Empty;
                                 string dateOfProposedEnd = string.Empty;
 
                                 #region finde Enddatum heraus
                                 try
                                 {
                                     XPQuery<tblKursTimeline> xpQ = new XPQuery<tblKursTimeline>(uow);
-                                    IQueryable<tblKursTimeline> zcZuburstTest2 = xpQ.Where(c2 => c2.GuidKursID == cT.ReferenzTeilnehmerTarif.GuidIDFromCourse);
+                                    IQueryable<tblKursTimeline> kursTermine = xpQ.Where(c2 => c2.GuidKursID == cT.ReferenzTeilnehmerTarif.GuidIDFromCourse);
 
-                                    if (zcZuburstTest2.Count() > 0)
+                                    if (kursTermine.Count() > 0)
                                     {
-                                        DateTime dE = Convert.ToDateTime(zcZuburstTest2.Max(x => x.EndTime));
+                                        DateTime dE = kursTermine.Max(x => x.EndTime);
                                         DateTime tE = dE.AddMonths(1).FirstDateOfTheMonth();
                                         DateTime tE1;
                                         tE1 = tE.AddDays(-1);
                                         string yearold = tE1.Year.ToString().Substring(2, 2);
-                                        tagesDatumGutschriftformat = tE1.Day.ToString().add0IfNeeded() + tE1.Month.ToString().add0IfNeeded() + yearold;
+                                        dateOflastDayOfCourse = tE1.Day.ToString().add0IfNeeded() + tE1.Month.ToString().add0IfNeeded() + yearold;
                                     }
                                     else
                                     {
@@ -651,17 +642,17 @@ namespace BMDSchnittstelle
                                 }
                                 #endregion
                                 string dateOfEndElement = string.Empty;
-                                if (!string.IsNullOrEmpty(tagesDatumGutschriftformat))
-                                    dateOfEndElement = tagesDatumGutschriftformat;
+                                if (!string.IsNullOrEmpty(dateOflastDayOfCourse))
+                                    dateOfEndElement = dateOflastDayOfCourse;
                                 else
                                     dateOfEndElement = dateOfProposedEnd;
 
 
 
 
-                                DataTable dtdt555 = Helpers.getDataTableFromString(cT.RabattkartenSpeicher);
-                                List<rabattkartenDataTableMapper> RabattDatatablreMapper = cT.rabattCardClassFromDataTable;
-                                decimal totalRabatt = RabattDatatablreMapper.Sum(x => x.Value);
+                                DataTable rabattCardTable = Helpers.getDataTableFromString(cT.RabattkartenSpeicher);
+                                List<rabattkartenDataTableMapper> rabattkarten = cT.rabattCardClassFromDataTable;
+                                decimal totalRabatt = rabattkarten.Sum(x => x.Value);
 
                                 foreach (DataRow r in dtUST.Rows)
                                 {
@@ -670,14 +661,14 @@ namespace BMDSchnittstelle
                                     decimal tbrutto = Convert.ToDecimal(b, System.Globalization.CultureInfo.InvariantCulture);
 
                                     string u = r["UST"].ToString().Replace(",", ".");
-                                    decimal tust = Convert.ToDecimal(u, System.Globalization.CultureInfo.InvariantCulture);
+                                    decimal tprozent = Convert.ToDecimal(u, System.Globalization.CultureInfo.InvariantCulture);
 
-                                    decimal zeilenRabatt = tust == cT.UmsatzSteuerHauptbetrag ? totalRabatt : 0;
-                                    decimal tNetto = KursOrganizer.classes.BruttoNetto.getCalculatedNettoValue(tbrutto + zeilenRabatt, tust, publicProperties.Instance().PropertiesClass);
+                                    decimal zeilenRabatt = tprozent == cT.UmsatzSteuerHauptbetrag ? totalRabatt : 0;
+                                    decimal tNetto = KursOrganizer.classes.BruttoNetto.getCalculatedNettoValue(tbrutto + zeilenRabatt, tprozent, publicProperties.Instance().PropertiesClass);
                                     decimal tSteuer = (tbrutto + zeilenRabatt) - tNetto;
 
                                     rr.satzart = 0;
-                                    rr.konto = debiKredKontoCopy;
+                                    rr.konto = debiKredKontoTeilnehmer;
                                     rr.gkonto = gKontoFallBack;
                                     rr.buchdatum = cT.dokErstelltAm;
                                     rr.belegdatum = cT.dokErstelltAm;
@@ -687,9 +678,9 @@ namespace BMDSchnittstelle
                                     rr.buchtyp = 1;
                                     rr.buchcode = 2;
                                     rr.buchsymbol = detectBuchungsCode(cT);
-                                    rr.prozent = tust;
+                                    rr.prozent = tprozent;
                                     rr.steuercode = 1;
-                                    rr.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
+                                    rr.periode = cT.dokErstelltAm.Month;
                                     rr.valutadatum = cT.dokErstelltAm;
                                     rr.leistungszeitraum = cT.ReferenzTeilnehmerTarif.FromDate;
                                     rr.zziel = 14;
@@ -726,8 +717,8 @@ namespace BMDSchnittstelle
                                     #region rabattkarten
 
 
-                                    if (tust == cT.UmsatzSteuerHauptbetrag)
-                                    foreach (rabattkartenDataTableMapper item in RabattDatatablreMapper)
+                                    if (tprozent == cT.UmsatzSteuerHauptbetrag)
+                                    foreach (rabattkartenDataTableMapper item in rabattkarten)
                                         {
                                             tblMitgliedschaft mitgliedschaftModel = tblMitgliedschaftCollection.Where(cf => cf.Description == item.Rabattkartenname).FirstOrDefault();
                                             if (mitgliedschaftModel != null)
@@ -752,7 +743,7 @@ namespace BMDSchnittstelle
                                                 rcopy.buchsymbol = detectBuchungsCode(cT);
                                                 rcopy.prozent = cT.UmsatzSteuerHauptbetrag;
                                                 rcopy.steuercode = 1;
-                                                rcopy.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
+                                                rcopy.periode = cT.dokErstelltAm.Month;
                                                 rcopy.valutadatum = cT.dokErstelltAm;
                                                 rcopy.leistungszeitraum = cT.ReferenzTeilnehmerTarif.FromDate;
                                                 rcopy.zziel = 14;
