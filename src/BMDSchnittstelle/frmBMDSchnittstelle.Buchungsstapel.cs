@@ -41,11 +41,11 @@ namespace BMDSchnittstelle
 				if(tag.Length == 1) tag = "0" + tag;
 				string summeJJJJMMTT =jahr + monat + tag;
                
-                string jjjjmmtt = DateTime.Today.Date.ToShortDateString();
-                jjjjmmtt = jjjjmmtt.Replace(thisYear, "").Replace(".", "");
+                string tagMonat = DateTime.Today.Date.ToShortDateString();
+                tagMonat = tagMonat.Replace(thisYear, "").Replace(".", "");
 				h.Datum_von = thisYear + row[0].ToString();
 				h.Datum_bis = summeJJJJMMTT;
-				h.Bezeichnung = "RE " + jjjjmmtt + " " + thisYear;
+				h.Bezeichnung = "RE " + tagMonat + " " + thisYear;
 					
                 dateMinThisYear = DateTime.Parse(von + "." + Convert.ToInt16(thisYear).ToString());
                 dateMaxThisYear = DateTime.Parse(bis + "." + Convert.ToInt16(thisYear).ToString());
@@ -90,17 +90,17 @@ namespace BMDSchnittstelle
             string tag0 = DateTime.Today.Day.ToString();
             if (tag0.Length == 1) tag0 = "0" + tag0;
             string summeJJJJMMTT0 = jahr0 + monat0 + tag0;
-            string jjjjmmtt0 = DateTime.Now.ToShortTimeString();
+            string uhrzeit = DateTime.Now.ToShortTimeString();
 
             summeJJJJMMTT0 = summeJJJJMMTT0.Replace(".", "");
 
-            jjjjmmtt0 = DateTime.Now.ToLongTimeString();
+            uhrzeit = DateTime.Now.ToLongTimeString();
 
-            jjjjmmtt0 = jjjjmmtt0.Replace(":", "");
+            uhrzeit = uhrzeit.Replace(":", "");
 
-            string belegnr = summeJJJJMMTT0 +jjjjmmtt0+"237";
+            string erzeugtAm = summeJJJJMMTT0 +uhrzeit+"237";
 
-            this.buchungsstapel = this.buchungsstapel + global::BMDSchnittstelle.Buchungsstapel.getUeberschriften() + "\r\n";
+            this.buchungsstapel = this.buchungsstapel + Buchungsstapel.getUeberschriften() + "\r\n";
 
             this.debitorenDict.Clear();
             Dictionary<Int32, tblCashTermine> cashRech = new Dictionary<int, tblCashTermine>();
@@ -153,9 +153,9 @@ namespace BMDSchnittstelle
                                             r["NettoBetrag"] = r["NettoBetrag"].ToString().Replace(",", ".");
                                             Decimal NettoBetrag = Convert.ToDecimal(r["NettoBetrag"].ToString(), CultureInfo.InvariantCulture);
 
-                                            string UST = r["UST"].ToString().Replace(",", ".");
-                                            Decimal USTBetrag = Convert.ToDecimal(UST, CultureInfo.InvariantCulture);
-                                            dtUST = Helpers.addRowdtUmsatzsteuer(dtUST, NettoBetrag, USTBetrag, true, null);
+                                            string ustText = r["UST"].ToString().Replace(",", ".");
+                                            Decimal ust = Convert.ToDecimal(ustText, CultureInfo.InvariantCulture);
+                                            dtUST = Helpers.addRowdtUmsatzsteuer(dtUST, NettoBetrag, ust, true, null);
                                         }
                                     }
                                 }
@@ -216,7 +216,7 @@ namespace BMDSchnittstelle
                                     if (tblquery.Count() > 0)
                                     {
                                         DateTime endKursDate = tblquery.Max(x => x.EndTime);
-                                        DateTime LeistungsDatum = FirstDateOfTheMonth(Convert.ToDateTime(endKursDate).AddMonths(1)).AddDays(-1);
+                                        DateTime LeistungsDatum = FirstDateOfTheMonth(endKursDate.AddMonths(1)).AddDays(-1);
 
                                         String jahr = LeistungsDatum.Year.ToString().Substring(2,2);
                                   
@@ -269,9 +269,9 @@ namespace BMDSchnittstelle
 
                                 deb_standard = getDebitorenKonto(dbLookUp.getTeilnehmerByID(TNID));
 
-                                DataTable rabattCardTable = global::K3Daten.Helpers.getDataTableFromString(cT.RabattkartenSpeicher);
-                                List<rabattkartenDataTableMapper> l = cT.rabattCardClassFromDataTable;
-                                Decimal abzug = l.Sum(x => x.Value);
+                                DataTable rabattCardTable = Helpers.getDataTableFromString(cT.RabattkartenSpeicher);
+                                List<rabattkartenDataTableMapper> rabattkarten = cT.rabattCardClassFromDataTable;
+                                Decimal abzug = rabattkarten.Sum(x => x.Value);
                                                                 
                                     foreach (DataRow r in dtUST.Rows)
                                     {
@@ -301,7 +301,7 @@ namespace BMDSchnittstelle
                                         b1.buchsymbol = detectBuchungsCode(cT);
                                         b1.prozent = prozentsatz;
                                         b1.steuercode = 1;
-                                        b1.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
+                                        b1.periode = cT.dokErstelltAm.Month;
                                         b1.valutadatum = cT.dokErstelltAm;
                                         b1.leistungszeitraum = cT.ReferenzTeilnehmerTarif.FromDate;
                                         b1.zziel = 14;
@@ -316,7 +316,7 @@ namespace BMDSchnittstelle
                                         b1.skontofreikz = "0";
                                         b1.gegenbuchkz = "E";
                                         b1.verbuchkz = "A";
-                                        b1.menge = (Decimal) anzahl;
+                                        b1.menge = anzahl;
                                         b1.kost = Kostenstelle;
                                         b1.kobetrag = Netto;
                                         b1.koperiode = cT.dokErstelltAm.ToString("yyyyMM");
@@ -334,7 +334,7 @@ namespace BMDSchnittstelle
                                         this.BuchungsstapelKurzForm = buchungsstapelKurzForm + b1.getDatensatzKurzForm() + "\r\n";
 
                                         if (prozentsatz == cT.UmsatzSteuerHauptbetrag)
-                                        foreach (rabattkartenDataTableMapper item in l)
+                                        foreach (rabattkartenDataTableMapper item in rabattkarten)
                                         {
                                             tblMitgliedschaft m = mitgliedschaftdefinitions.Where(cf => cf.Description == item.Rabattkartenname).FirstOrDefault();
 
@@ -364,7 +364,7 @@ namespace BMDSchnittstelle
                                                 b2.buchsymbol = detectBuchungsCode(cT);
                                                 b2.prozent = cT.UmsatzSteuerHauptbetrag;
                                                 b2.steuercode = 1;
-                                                b2.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
+                                                b2.periode = cT.dokErstelltAm.Month;
                                                 b2.valutadatum = cT.dokErstelltAm;
                                                 b2.leistungszeitraum = cT.ReferenzTeilnehmerTarif.FromDate;
                                                 b2.zziel = 14;
@@ -388,7 +388,7 @@ namespace BMDSchnittstelle
                                                 }
                                                 else
                                                 {
-                                                    b2.menge = (Decimal)anzahl;
+                                                    b2.menge = anzahl;
                                                     b2.MengeAlternativ = 1;
                                                 }
                                                 if (m.useGeneralCourseUnitCredits)
@@ -437,9 +437,9 @@ namespace BMDSchnittstelle
                                             r["NettoBetrag"] = r["NettoBetrag"].ToString().Replace(",", ".");
                                             Decimal NettoBetrag = Convert.ToDecimal(r["NettoBetrag"].ToString(), CultureInfo.InvariantCulture);
 
-                                            string UST = r["UST"].ToString().Replace(",", ".");
-                                            Decimal USTBetrag = Convert.ToDecimal(UST, CultureInfo.InvariantCulture);
-                                            dtUST = Helpers.addRowdtUmsatzsteuer(dtUST, NettoBetrag, USTBetrag, true, null);
+                                            string ustText = r["UST"].ToString().Replace(",", ".");
+                                            Decimal ust = Convert.ToDecimal(ustText, CultureInfo.InvariantCulture);
+                                            dtUST = Helpers.addRowdtUmsatzsteuer(dtUST, NettoBetrag, ust, true, null);
                                         }
                                     }
                                 }
@@ -501,7 +501,7 @@ namespace BMDSchnittstelle
                                     {
                                         DateTime endKursDate = tblquery.Max(x => x.EndTime);
 
-                                        DateTime LeistungsDatum = FirstDateOfTheMonth(Convert.ToDateTime(endKursDate).AddMonths(1)).AddDays(-1);
+                                        DateTime LeistungsDatum = FirstDateOfTheMonth(endKursDate.AddMonths(1)).AddDays(-1);
 
                                         String jahr = LeistungsDatum.Year.ToString().Substring(2, 2);
 
@@ -526,9 +526,9 @@ namespace BMDSchnittstelle
                                 if (!string.IsNullOrEmpty(rechnungsdatum)) Datum2 = rechnungsdatum;
                                 else Datum2 = rechnungsdatumLP;
 
-                                DataTable rabattCardTable = global::K3Daten.Helpers.getDataTableFromString(cT.RabattkartenSpeicher);
-                                List<rabattkartenDataTableMapper> l = cT.rabattCardClassFromDataTable;
-                                Decimal abzug = l.Sum(x => x.Value);
+                                DataTable rabattCardTable = Helpers.getDataTableFromString(cT.RabattkartenSpeicher);
+                                List<rabattkartenDataTableMapper> rabattkarten = cT.rabattCardClassFromDataTable;
+                                Decimal abzug = rabattkarten.Sum(x => x.Value);
 
                                 string datumrechnung = string.Empty;
                                 if (tarifbeschreibung == null) tarifbeschreibung = string.Empty;
@@ -562,9 +562,9 @@ namespace BMDSchnittstelle
                                     string st = r["BruttoBetrag"].ToString().Replace(",", ".");
                                     Decimal betrag = Convert.ToDecimal(st, CultureInfo.InvariantCulture);
                                     string st2 = r["UST"].ToString().Replace(",", ".");
-                                    Decimal steuerBetrag = Convert.ToDecimal(st2, CultureInfo.InvariantCulture);
-                                    Decimal zeilenAbzug = steuerBetrag == cT.UmsatzSteuerHauptbetrag ? abzug : 0;
-                                    Decimal Netto = BruttoNetto.getCalculatedNettoValue(betrag + zeilenAbzug, steuerBetrag,
+                                    Decimal prozentsatz = Convert.ToDecimal(st2, CultureInfo.InvariantCulture);
+                                    Decimal zeilenAbzug = prozentsatz == cT.UmsatzSteuerHauptbetrag ? abzug : 0;
+                                    Decimal Netto = BruttoNetto.getCalculatedNettoValue(betrag + zeilenAbzug, prozentsatz,
                                         K3.classes.publicProperties.Instance().PropertiesClass);
                                     Decimal steuer = (betrag + zeilenAbzug) - Netto;
 
@@ -581,9 +581,9 @@ namespace BMDSchnittstelle
                                     b1.buchtyp = 1;
                                     b1.buchcode = 2;
                                     b1.buchsymbol = detectBuchungsCode(cT);
-                                    b1.prozent = steuerBetrag;
+                                    b1.prozent = prozentsatz;
                                     b1.steuercode = 1;
-                                    b1.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
+                                    b1.periode = cT.dokErstelltAm.Month;
                                     b1.valutadatum = cT.dokErstelltAm;
                                     b1.leistungszeitraum = cT.ReferenzTeilnehmerTarif.FromDate;
                                     b1.zziel = 14;
@@ -617,8 +617,8 @@ namespace BMDSchnittstelle
                                     this.buchungsstapel = buchungsstapel + b1.getDatensatz() + "\r\n";
                                     this.buchungsstapelKurzForm = buchungsstapelKurzForm + b1.getDatensatzKurzForm() + "\r\n";
 
-                                    if (steuerBetrag == cT.UmsatzSteuerHauptbetrag)
-                                    foreach (rabattkartenDataTableMapper item in l)
+                                    if (prozentsatz == cT.UmsatzSteuerHauptbetrag)
+                                    foreach (rabattkartenDataTableMapper item in rabattkarten)
                                     {
                                         tblMitgliedschaft m = mitgliedschaftdefinitions.Where(cf => cf.Description == item.Rabattkartenname).FirstOrDefault();
 
@@ -647,7 +647,7 @@ namespace BMDSchnittstelle
                                             b2.buchsymbol = detectBuchungsCode(cT);
                                             b2.prozent = cT.UmsatzSteuerHauptbetrag;
                                             b2.steuercode = 1;
-                                            b2.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
+                                            b2.periode = cT.dokErstelltAm.Month;
                                             b2.valutadatum = cT.dokErstelltAm;
                                             b2.leistungszeitraum = cT.ReferenzTeilnehmerTarif.FromDate;
                                             b2.zziel = 14;
@@ -669,7 +669,7 @@ namespace BMDSchnittstelle
                                                 b2.menge = prozentwert;
                                                 b2.MengeAlternativ = prozentwert;
                                             }
-                                            else b2.menge = (Decimal)anzahl;
+                                            else b2.menge = anzahl;
                                             if (m.useGeneralCourseUnitCredits)
                                             {
                                                 b2.MengeAlternativ = (decimal)cT.ReferenzTeilnehmerTarif.courseUnitCredits;
@@ -787,7 +787,7 @@ namespace BMDSchnittstelle
                                         if (tblquery.Count() > 0)
                                         {
                                             DateTime endKursDate = tblquery.Max(x => x.EndTime);
-                                            DateTime LeistungsDatum = FirstDateOfTheMonth(Convert.ToDateTime(endKursDate).AddMonths(1)).AddDays(-1);
+                                            DateTime LeistungsDatum = FirstDateOfTheMonth(endKursDate.AddMonths(1)).AddDays(-1);
 
                                             String jahr = LeistungsDatum.Year.ToString().Substring(2, 2);
 
@@ -862,7 +862,7 @@ namespace BMDSchnittstelle
                                         b1.buchsymbol = detectBuchungsCode(cT);
                                         b1.prozent = cT.UmsatzSteuerHauptbetrag;
 										b1.steuercode = 1;
-										b1.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
+										b1.periode = cT.dokErstelltAm.Month;
                                         b1.valutadatum = cT.dokErstelltAm.Date;
                                         b1.leistungszeitraum = cT.ReferenzTeilnehmerTarif.FromDate.Date;
 										b1.zziel = 14;
@@ -966,7 +966,7 @@ namespace BMDSchnittstelle
                                         if (tblquery.Count() > 0)
                                         {
                                             DateTime endKursDate = tblquery.Max(x => x.EndTime);
-                                            DateTime LeistungsDatum = FirstDateOfTheMonth(Convert.ToDateTime(endKursDate).AddMonths(1)).AddDays(-1);
+                                            DateTime LeistungsDatum = FirstDateOfTheMonth(endKursDate.AddMonths(1)).AddDays(-1);
 
                                             String jahr = LeistungsDatum.Year.ToString().Substring(2, 2);
 
@@ -1041,7 +1041,7 @@ namespace BMDSchnittstelle
                                         b1.buchsymbol = detectBuchungsCode(cT);
                                         b1.prozent = cT.UmsatzSteuerHauptbetrag;
 										b1.steuercode = 1;
-										b1.periode = Convert.ToInt32(cT.dokErstelltAm.Month);
+										b1.periode = cT.dokErstelltAm.Month;
                                         b1.valutadatum = cT.dokErstelltAm.Date;
                                         b1.leistungszeitraum = cT.ReferenzTeilnehmerTarif.FromDate.Date;
 										b1.zziel = 14;
