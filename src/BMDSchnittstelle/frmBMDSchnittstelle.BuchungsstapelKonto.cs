@@ -53,7 +53,7 @@ namespace BMDSchnittstelle
                             documentName = generatedDocument.DocName.Replace(generatedDocument.docExt, "");
                             pdfServer.LoadDocument(deserialized, DevExpress.XtraRichEdit.DocumentFormat.OpenXml);
                             File.Delete(fileName);
-                            var pdfOutput = Path.Combine(Path.Combine(new string[] { PropertiesClass.pathToDocumentsExchange }), generatedDocument.DocName.ToString().Replace(generatedDocument.docExt, "") + ".pdf");
+                            var pdfOutput = Path.Combine(PropertiesClass.pathToDocumentsExchange, generatedDocument.DocName.Replace(generatedDocument.docExt, "") + ".pdf");
 
                             MemoryStream ms = new MemoryStream();
                             deserialized.Position = 0;
@@ -151,13 +151,13 @@ namespace BMDSchnittstelle
                 var day = DateTime.Today.Day.ToString();
                 if (day.Length == 1) day = "0" + day;
 
-                var okDate = year + month + day;
+                var heute = year + month + day;
 
                 var erstelltUm = DateTime.Today.Date.ToShortDateString();
                 erstelltUm = erstelltUm.Replace(jahr, "").Replace(".", "");
 
                 head.Datum_von = jahr + monat[0].ToString();
-                head.Datum_bis = okDate;
+                head.Datum_bis = heute;
                 head.Bezeichnung = "RE " + erstelltUm + " " + jahr;
 
                 dateMinThisYear = DateTime.Parse(minDateString + "." + Convert.ToInt16(jahr));
@@ -208,9 +208,9 @@ namespace BMDSchnittstelle
             vCurrentTime = DateTime.Now.ToLongTimeString();
             vCurrentTime = vCurrentTime.Replace(":", "");
 
-            var dateForVar = vCurrentDate + vCurrentTime + "237";
+            var erzeugtAm = vCurrentDate + vCurrentTime + "237";
 
-            head.Erzeugt_am = dateForVar;
+            head.Erzeugt_am = erzeugtAm;
             head.Importiert = string.Empty;
             head.Herkunft = "RE";
             head.Berater = PropertiesClass.BeraterNummer;
@@ -218,57 +218,57 @@ namespace BMDSchnittstelle
 
             var geschäftsjahr = PropertiesClass.BeginnDesGeschaeftsjahres.Year.ToString();
             int geschäftsjahrJust = PropertiesClass.BeginnDesGeschaeftsjahres.Year;
-            var datum1 = PropertiesClass.BeginnDesGeschaeftsjahres.Month.ToString();
-            var datum2 = PropertiesClass.BeginnDesGeschaeftsjahres.Day.ToString();
-            string pkDate = string.Empty;
-            if (datum1.Length == 1) datum1 = "0" + datum1;
-            if (datum2.Length == 1) datum2 = "0" + datum2;
-            var dateCheck = datum2 + "." + datum1 + "." + DateTime.Today.Year.ToString();
-            DateTime dt = DateTime.Parse(dateCheck);
+            var geschäftsjahrMonat = PropertiesClass.BeginnDesGeschaeftsjahres.Month.ToString();
+            var geschäftsjahrTag = PropertiesClass.BeginnDesGeschaeftsjahres.Day.ToString();
+            string wjBeginn = string.Empty;
+            if (geschäftsjahrMonat.Length == 1) geschäftsjahrMonat = "0" + geschäftsjahrMonat;
+            if (geschäftsjahrTag.Length == 1) geschäftsjahrTag = "0" + geschäftsjahrTag;
+            var dateCheck = geschäftsjahrTag + "." + geschäftsjahrMonat + "." + DateTime.Today.Year.ToString();
+            DateTime geschäftsjahrBeginn = DateTime.Parse(dateCheck);
             if (PropertiesClass.nutzeKeinAbweichendesWirtschaftjahr)
             {
-                pkDate = (dateMinThisYear.Year.ToString() + datum1 + datum2);
+                wjBeginn = (dateMinThisYear.Year.ToString() + geschäftsjahrMonat + geschäftsjahrTag);
             }
             else
             {
-                if (dt >= DateTime.Today)
+                if (geschäftsjahrBeginn >= DateTime.Today)
                 {
-                    pkDate = (DateTime.Today.AddYears(-1).Year.ToString() + datum1 + datum2);
+                    wjBeginn = (DateTime.Today.AddYears(-1).Year.ToString() + geschäftsjahrMonat + geschäftsjahrTag);
                 }
                 else
                 {
-                    pkDate = (DateTime.Today.Year.ToString() + datum1 + datum2);
+                    wjBeginn = (DateTime.Today.Year.ToString() + geschäftsjahrMonat + geschäftsjahrTag);
                 }
             }
 
-            head.WJ_Beginn = pkDate;
+            head.WJ_Beginn = wjBeginn;
             head.Sachkontenlaenge = PropertiesClass.Sachkontenlaenge.ToString();
 
             head.WKZ = "EUR";
 
             buchungsstapel = buchungsstapel + Buchungsstapel.getUeberschriften() + "\r\n";
             debitorenDict.Clear();
-            Dictionary<int, tblCashTermine> minVals1 = new Dictionary<int, tblCashTermine>();
-            Dictionary<int, tblCashTermine> minVals2 = new Dictionary<int, tblCashTermine>();
-            Dictionary<int, System.Data.DataRow> minVals0 = new Dictionary<int, System.Data.DataRow>();
+            Dictionary<int, tblCashTermine> processedCashTerminsDictionary = new Dictionary<int, tblCashTermine>();
+            Dictionary<int, tblCashTermine> processedCashTerminsDictionaryKassa = new Dictionary<int, tblCashTermine>();
+            Dictionary<int, System.Data.DataRow> processedKassenBuchRowsDictionary = new Dictionary<int, System.Data.DataRow>();
 
             using (UnitOfWork uow = globaleWerte.Instance().dbConnect.GetNewUnitOfWork())
             {
-                using (var result1 = new XPCollection<tblDebitorenKreditorenManagement>(uow))
+                using (var debs = new XPCollection<tblDebitorenKreditorenManagement>(uow))
                 {
-                    foreach (var k in result1)
+                    foreach (var deb in debs)
                     {
-                        if (!debitorenDict.ContainsKey(k.RefTotblTeilnehmerDeKr.TNID))
+                        if (!debitorenDict.ContainsKey(deb.RefTotblTeilnehmerDeKr.TNID))
                         {
-                            debitorenDict.Add(k.RefTotblTeilnehmerDeKr.TNID, k);
+                            debitorenDict.Add(deb.RefTotblTeilnehmerDeKr.TNID, deb);
                         }
                     }
                 }
 
-                using (var result = new XPCollection<tblCashTermine>(uow))
+                using (var cash = new XPCollection<tblCashTermine>(uow))
                 {
-                    if (veranstalter == null) gewaehlteTermine = result.Where(c => ((c.bezahltAm >= dateMinThisYear & c.bezahltAm <= dateMaxThisYear) || c.getPaymentAmountStatusList(c.paymentAmountStatus).Data.Count > 0) && c.Mahnstufe == 0);
-                    else gewaehlteTermine = result.Where(c => ((c.bezahltAm >= dateMinThisYear & c.bezahltAm <= dateMaxThisYear) || c.getPaymentAmountStatusList(c.paymentAmountStatus).Data.Count > 0) && c.Mahnstufe == 0 && c.VeranstalterAdresse == veranstalter);
+                    if (veranstalter == null) gewaehlteTermine = cash.Where(c => ((c.bezahltAm >= dateMinThisYear & c.bezahltAm <= dateMaxThisYear) || c.getPaymentAmountStatusList(c.paymentAmountStatus).Data.Count > 0) && c.Mahnstufe == 0);
+                    else gewaehlteTermine = cash.Where(c => ((c.bezahltAm >= dateMinThisYear & c.bezahltAm <= dateMaxThisYear) || c.getPaymentAmountStatusList(c.paymentAmountStatus).Data.Count > 0) && c.Mahnstufe == 0 && c.VeranstalterAdresse == veranstalter);
 
                     if (veranstalter != null) gewaehlteTermine = gewaehlteTermine.Where(c1 => c1.VeranstalterAdresseID == veranstalter.TNID);
 
@@ -276,37 +276,36 @@ namespace BMDSchnittstelle
                     {
                         dtUST.Rows.Clear();
 
-                        var documentExportable = cT.dokErstelltAm;
                         if (cT.dokErstelltAm != DateTime.MinValue && cT.inBuchhaltungUebertragen | !mitEntwertung)
                         {
                             if (!cT.inBuchhaltungUebertragenKasse && cT.isProcessedCashTermine && !cT.IsGutschrift)
                             {
                                 var neueBa = "BA" + cT.GroupForSummaryInt.ToString();
-                                var text2 = string.Empty;
-                                var text3 = string.Empty;
+                                var buchungstext = string.Empty;
+                                var name = string.Empty;
                                 internExtern personenArt;
 
                                 if (cT.ReferenzTeilnehmerTarif.GuidIDFromCourse != null)
                                 {
-                                    var temp = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer;
-                                    temp = temp.Umlaute();
-                                    temp = temp.replaceUnSupportedSigns();
-                                    text2 = temp;
+                                    var beschreibung = cT.ReferenzTeilnehmerTarif.GuidIDFromCourse.Kursnummer;
+                                    beschreibung = beschreibung.Umlaute();
+                                    beschreibung = beschreibung.replaceUnSupportedSigns();
+                                    buchungstext = beschreibung;
                                 }
                                 else
                                 {
-                                    var temp = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description;
-                                    temp = temp.Umlaute();
-                                    temp = temp.replaceUnSupportedSigns();
-                                    var temp1 = "V" + cT.ReferenzTeilnehmerTarif.AutoIDNMTeilnehmerTarife.ToString();
-                                    int tempi = temp1.Length;
-                                    temp = temp.Substring(0, Math.Max(0, Math.Min(temp.Length, 12 - tempi)));
-                                    text2 = temp + temp1;
+                                    var beschreibung = cT.ReferenzTeilnehmerTarif.RefIDToTarif.Description;
+                                    beschreibung = beschreibung.Umlaute();
+                                    beschreibung = beschreibung.replaceUnSupportedSigns();
+                                    var tarifIDString = "V" + cT.ReferenzTeilnehmerTarif.AutoIDNMTeilnehmerTarife.ToString();
+                                    int tarifIDLaenge = tarifIDString.Length;
+                                    beschreibung = beschreibung.Substring(0, Math.Max(0, Math.Min(beschreibung.Length, 12 - tarifIDLaenge)));
+                                    buchungstext = beschreibung + tarifIDString;
                                 }
 
                                 var date = string.Empty;
-                                if (text2 == null)
-                                    text2 = string.Empty;
+                                if (buchungstext == null)
+                                    buchungstext = string.Empty;
                                 var bDay = cT.bezahltAm.Day.ToString();
                                 if (bDay.Length == 1) bDay = "0" + bDay;
                                 var bMonth = cT.bezahltAm.Month.ToString();
@@ -317,7 +316,7 @@ namespace BMDSchnittstelle
                                 int debit = 0;
                                 if (cT.Besteller != null && cT.Besteller.TNID != 0)
                                 {
-                                    text3 = cT.Besteller.DisplayName;
+                                    name = cT.Besteller.DisplayName;
                                     debit = cT.Besteller.TNID;
                                     if (cT.Besteller.internerMitarbeiter)
                                         personenArt = internExtern.intern;
@@ -325,7 +324,7 @@ namespace BMDSchnittstelle
                                 }
                                 else
                                 {
-                                    text3 = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.DisplayName;
+                                    name = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.DisplayName;
                                     debit = cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.TNID;
                                     if (cT.ReferenzTeilnehmerTarif.RefToTeilnehmer.internerMitarbeiter)
                                         personenArt = internExtern.intern;
@@ -341,11 +340,11 @@ namespace BMDSchnittstelle
 
                                 try
                                 {
-                                    var getData = new XPQuery<tblKursTimeline>(uow);
-                                    var checkValue = getData.Where(c2 => c2.GuidKursID == cT.ReferenzTeilnehmerTarif.GuidIDFromCourse);
-                                    if (checkValue.Count() > 0)
+                                    var kursTimeline = new XPQuery<tblKursTimeline>(uow);
+                                    var kursTermine = kursTimeline.Where(c2 => c2.GuidKursID == cT.ReferenzTeilnehmerTarif.GuidIDFromCourse);
+                                    if (kursTermine.Count() > 0)
                                     {
-                                        var maxDate = checkValue.Max(x => x.EndTime);
+                                        var maxDate = kursTermine.Max(x => x.EndTime);
                                         var newDate = Convert.ToDateTime(maxDate);
                                         newDate = FirstDateOfTheMonth(newDate.AddMonths(1));
                                         DateTime lastDate = newDate.AddDays(-1);
@@ -375,7 +374,7 @@ namespace BMDSchnittstelle
                                     {
                                         if (!pas.isTransferedToAccounting && pas.dateOfPayment >= dateMinThisYear && pas.dateOfPayment <= dateMaxThisYear)
                                         {
-                                            Buchungsstapel buchungsstapel1 = new Buchungsstapel { satzart = 0, konto = debitor, gkonto = getBankKonto(string.Empty), buchdatum = pas.dateOfPayment, belegdatum = pas.dateOfPayment, valutadatum = pas.dateOfPayment, belegnr = neueBa, betrag = pas.amountOfPayment, buchtyp = 1, buchcode = 2, periode = pas.dateOfPayment.Month, text = text2 };
+                                            Buchungsstapel buchungsstapel1 = new Buchungsstapel { satzart = 0, konto = debitor, gkonto = getBankKonto(string.Empty), buchdatum = pas.dateOfPayment, belegdatum = pas.dateOfPayment, valutadatum = pas.dateOfPayment, belegnr = neueBa, betrag = pas.amountOfPayment, buchtyp = 1, buchcode = 2, periode = pas.dateOfPayment.Month, text = buchungstext };
 
                                             buchungsstapel = buchungsstapel + buchungsstapel1.getDatensatz() + "\r\n";
 
@@ -404,7 +403,7 @@ namespace BMDSchnittstelle
                                 {
                                     foreach (DataRow r in Helpers.getdtUmsatzsteuerFromString(cT.UmsatzsteuerDetailBetraege).Rows)
                                         dtUST = Helpers.addRowdtUmsatzsteuer(dtUST, Convert.ToDecimal(r["NettoBetrag"].ToString().Replace(",", "."), CultureInfo.InvariantCulture), Convert.ToDecimal(r["UST"].ToString().Replace(",", "."), CultureInfo.InvariantCulture), true, null);
-                                    Buchungsstapel buchungsstapel1 = new Buchungsstapel { satzart = 0, konto = debitor, gkonto = getBankKonto(string.Empty), buchdatum = cT.bezahltAm, belegdatum = cT.bezahltAm, valutadatum = cT.bezahltAm, belegnr = neueBa, betrag = dtUST.Rows.Cast<DataRow>().Sum(r => (decimal)r["BruttoBetrag"]), buchtyp = 1, buchcode = 2, periode = cT.bezahltAm.Month, text = text2 };
+                                    Buchungsstapel buchungsstapel1 = new Buchungsstapel { satzart = 0, konto = debitor, gkonto = getBankKonto(string.Empty), buchdatum = cT.bezahltAm, belegdatum = cT.bezahltAm, valutadatum = cT.bezahltAm, belegnr = neueBa, betrag = dtUST.Rows.Cast<DataRow>().Sum(r => (decimal)r["BruttoBetrag"]), buchtyp = 1, buchcode = 2, periode = cT.bezahltAm.Month, text = buchungstext };
 
                                     buchungsstapel = buchungsstapel + buchungsstapel1.getDatensatz() + "\r\n";
 
@@ -443,9 +442,9 @@ namespace BMDSchnittstelle
             }
             else
             {
-                var gehtVeraustalterMitInOpos = Kontenrahmen.KontonummernOpos.Where(c1 => c1.KontonummerBank == account).FirstOrDefault();
-                if (gehtVeraustalterMitInOpos != null)
-                    return gehtVeraustalterMitInOpos.KontonummerFiBu;
+                var oposKonto = Kontenrahmen.KontonummernOpos.Where(c1 => c1.KontonummerBank == account).FirstOrDefault();
+                if (oposKonto != null)
+                    return oposKonto.KontonummerFiBu;
                 else
                 {
                     return Kontenrahmen.Bankkonto;
