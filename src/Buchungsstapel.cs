@@ -5,7 +5,7 @@ namespace BMDSchnittstelle
     public class Buchungsstapel
     {
 
-        private string uSerKuerzel;
+        private string userKuerzel;
 
         public string KostenstelleKursdefinition { get => kostenstelleKursdefinition; set => kostenstelleKursdefinition = value; }
         public string BMDKennzahl { get => bMDKennzahl; set => bMDKennzahl = value; }
@@ -16,7 +16,7 @@ namespace BMDSchnittstelle
 
         public string KontoPerson { get => kontoPerson; set => kontoPerson = value; }
 
-        public string UserKuerzel { get => uSerKuerzel; set => uSerKuerzel = value; }
+        public string UserKuerzel { get => userKuerzel; set => userKuerzel = value; }
 
         public string konto { get => _Konto; set => _Konto = value; }
 

@@ -37,7 +37,7 @@ namespace BMDSchnittstelle
             Geschäftsbereich = 5
         }
 
-        private KostenstellenStammdaten.koTyp kostentyp;
+        private koTyp kostentyp;
         private int kostennummer;
         private string bezeichnung;
     }

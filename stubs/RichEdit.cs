@@ -88,10 +88,3 @@ namespace DevExpress.XtraRichEdit
 		}
 	}
 }
-
-namespace DevExpress.XtraRichEdit.Model
-{
-	internal static class ModelNamespace
-	{
-	}
-}

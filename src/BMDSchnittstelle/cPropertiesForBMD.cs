@@ -6,8 +6,6 @@ using DevExpress.XtraEditors;
 using System.Windows.Forms;
 using DevExpress.Xpo;
 
-using DevExpress.XtraRichEdit.Model;
-
 namespace BMDSchnittstelle
 {
     [Serializable]

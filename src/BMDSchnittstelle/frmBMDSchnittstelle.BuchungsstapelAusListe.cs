@@ -43,14 +43,13 @@ namespace BMDSchnittstelle
                 d2 = DateTime.Parse(r[4].ToString() + "." + jahr);
                 s = r[3].ToString();
                 e = r[4].ToString();
-                string jahr2 = DateTime.Today.Date.Year.ToString();
                 string monat = DateTime.Today.Date.Month.ToString();
                 if (monat.Length == 1)
                     monat = "0" + monat;
                 string tag = DateTime.Today.Day.ToString();
                 if (tag.Length == 1)
                     tag = "0" + tag;
-                string heute = jahr2 + monat + tag;
+                string heute = jahr + monat + tag;
                 string dtZ = DateTime.Today.Date.ToShortDateString();
                 dtZ = dtZ.Replace(jahr, "").Replace(".", "");
                 header.Datum_von = (jahr + r[0].ToString());
@@ -108,12 +107,12 @@ namespace BMDSchnittstelle
             string tag1 = DateTime.Today.Day.ToString();
             if (tag1.Length == 1)
                 tag1 = "0" + tag1;
-            string tst = jahr1 + monat1 + tag1;
+            string tagesdatum = jahr1 + monat1 + tag1;
             string time = DateTime.Now.ToShortTimeString();
-            tst = tst.Replace(".", "");
+            tagesdatum = tagesdatum.Replace(".", "");
             time = DateTime.Now.ToLongTimeString();
             time = time.Replace(":", "");
-            string statementCreatedDate = tst + time + "237";
+            string statementCreatedDate = tagesdatum + time + "237";
             buchungsstapel += Buchungsstapel.getUeberschriften() + "\r\n";
 
             debitorenDict.Clear();

@@ -7,7 +7,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.Xpo;
-using Helfer;
 using K3Daten;
 
 namespace BMDSchnittstelle
